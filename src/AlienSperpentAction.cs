@@ -1,0 +1,58 @@
+using UnityEngine;
+
+/// <summary>
+/// Spawns the boss attack effects at this object's ground position, with each effect object
+/// destroyed on a fixed timer.
+/// </summary>
+public class AlienSperpentAction : MonoBehaviour
+{
+    public GameObject RoarEffectPrefab;
+    public GameObject IceEffectPrefab;
+    public GameObject SlashRightEffectPrefab;
+    public GameObject SlashLeftEffectPrefab;
+    public void PlayRightSlashEffect()
+    {
+        GameObject roarEffectObject = Instantiate(SlashRightEffectPrefab);
+        roarEffectObject.transform.position = new Vector3(transform.position.x, 0, transform.position.z);
+        roarEffectObject.transform.forward = transform.forward;
+        // The hit is sent 0.8 seconds after the slash spawns, to a component on this object that
+        // handles "AttackHit".
+        Loom.QueueOnMainThreadWithDely(
+            () => {
+                SendMessage("AttackHit");
+            },
+            0.8f
+            );
+        // The effect object lives 5 seconds whether or not the delayed hit has fired.
+        Destroy(roarEffectObject, 5);
+    }
+    public void PlayLeftSlashEffect()
+    {
+        GameObject roarEffectObject = Instantiate(SlashLeftEffectPrefab);
+        roarEffectObject.transform.position = new Vector3(transform.position.x, 0, transform.position.z);
+        roarEffectObject.transform.forward = transform.forward;
+        Loom.QueueOnMainThreadWithDely(
+            () => {
+                // Same 0.8 second delay as the right slash, so both sides land their hit at the
+                // same moment.
+                SendMessage("AttackHit");
+            },
+            0.8f
+            );
+        Destroy(roarEffectObject, 5);
+    }
+    public void PlayRoarEffect()
+    {
+        GameObject roarEffectObject = Instantiate(RoarEffectPrefab);
+        // Y is forced to 0 so the roar sits on the ground plane, not at the boss's height.
+        roarEffectObject.transform.position = new Vector3(transform.position.x, 0, transform.position.z);
+        Destroy(roarEffectObject, 2);
+    }
+    public void PlayerIceEffect()
+    {
+        GameObject roarEffectObject = Instantiate(IceEffectPrefab);
+        roarEffectObject.transform.position = new Vector3(transform.position.x, 0, transform.position.z);
+        roarEffectObject.transform.forward = transform.forward;
+        Destroy(roarEffectObject, 5);
+    }
+}
