@@ -1,4 +1,3 @@
-using BehaviorDesigner.Runtime;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;

@@ -151,7 +151,7 @@ public class ConfigManager
         await Task.Factory.StartNew(() =>
         {
             var tasks = new Task[] {
-            gunLevelTask,shopInfoTask,waveInfoTask,masterInfoTask, endlessLevelInfoTask, endlessMasterInfoTask, rankInfoTask, difficultyConfigTask, propInfoTask, giftInfoTask, timeBoxInfoTask, extraRewardInfoTask, airDropInfoTask, luckyGiftInfoTask
+            gunLevelTask,shopInfoTask,waveInfoTask,masterInfoTask, endlessLevelInfoTask, endlessMasterInfoTask, rankInfoTask, cashConfigInfoTask, difficultyConfigTask, propInfoTask, giftInfoTask, timeBoxInfoTask, extraRewardInfoTask, airDropInfoTask, luckyGiftInfoTask
         };
             // Each task finishes only after its callback fires. A load that keeps coming back
             // empty retries forever, so this wait never returns.

@@ -102,7 +102,7 @@ public class GloablCanvasManager : MonoBehaviour
         // Holds activation for 0.8 s so the transition covers the switch. The overlay is destroyed
         // 0.5 s after opening.
         operation.allowSceneActivation = false;
-        var transitionAnimations = Instantiate(TransitionAnimations, transform);
+        var transitionAnimations = _transitionAnimations = Instantiate(TransitionAnimations, transform);
         var animator = transitionAnimations.GetComponent<Animator>();
         Loom.QueueOnMainThreadWithDely(() =>
         {
@@ -147,8 +147,14 @@ public class GloablCanvasManager : MonoBehaviour
         }
     }
 
+    private Coroutine _change;
+
     public void UpdateProgressText(int value)
     {
+        targetValue = value;
+        offset = value - result;
+        if (_change != null) StopCoroutine(_change);
+        _change = StartCoroutine(Change());
     }
     
     IEnumerator Change()

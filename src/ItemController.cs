@@ -1,6 +1,5 @@
 using DG.Tweening;
 
-using DragonSDK;
 
 using UnityEngine;
 using UnityEngine.EventSystems;

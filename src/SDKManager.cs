@@ -340,6 +340,31 @@ public class SDKManager : MonoBehaviour
         return resNum;
     }
 
+    private float _lastAutoJumpTime = -1;
+
+    //是否自动跳转信息流：开关打开、审核状态为 0、距上次跳转超过间隔，再按概率（百分比）触发
+    public bool checkShowAutoFeed()
+    {
+        if (GameConst.Instance.auto_jump != 1 || ConfigManager.Instance.AuditStatus != 0)
+        {
+            return false;
+        }
+        if (_lastAutoJumpTime >= 0 && Time.time - _lastAutoJumpTime < GameConst.Instance.auto_jump_interval)
+        {
+            return false;
+        }
+        System.Random ran = new System.Random();
+        int randomNum = ran.Next(1, 100);
+        return randomNum <= (int)GameConst.Instance.auto_jump_rate;
+    }
+
+    //自动跳转信息流
+    public void autoJumpFeed()
+    {
+        _lastAutoJumpTime = Time.time;
+        showdrawfeed("auto_jump", 100, 400, "Mistake");
+    }
+
     public void hidedrawfeed()
     {
         LWSDK.UnityWrapper.closeFeedAd(_freedKey);

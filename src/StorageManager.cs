@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameType;
 using System.Threading;
 using System.Threading.Tasks;
 using LWSDK;

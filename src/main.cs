@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Client.LWReporterSDK;
 using DG.Tweening;
 using FreeApp.SentryUnity;
 using ElreRel;
@@ -56,6 +55,7 @@ public class Main : MonoBehaviour
     async void Init()
     {
         DontDestroyOnLoad(gameObject);
+        _initSentrySdk();
         Loom.Initialize();
         
         DOTween.Init();

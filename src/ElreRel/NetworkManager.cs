@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using DG.Tweening;
+using FreeApp.SentryUnity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

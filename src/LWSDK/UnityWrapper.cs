@@ -71,7 +71,7 @@ namespace LWSDK
 
         public static void login(Success success, Fail fail)
         {
-            AndroidJavaObject listener = new ILOGINAPICallListener(success, fail);
+            AndroidJavaProxy listener = new ILOGINAPICallListener(success, fail);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
@@ -139,7 +139,7 @@ namespace LWSDK
             // The archive is passed to Java as JSON text, because a JObject cannot cross the JNI
             // boundary directly.
             var json = archiveObj.ToString();
-            AndroidJavaObject listener = new IAPICallListener(success, fail);
+            AndroidJavaProxy listener = new IAPICallListener(success, fail);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
             // Converted to an org.json.JSONObject on the calling thread, before the UI-thread hop,
@@ -153,7 +153,7 @@ namespace LWSDK
 
         public static void reportUserGuide(int guideId, Success success, Fail fail)
         {
-            AndroidJavaObject listener = new IAPICallListener(success, fail);
+            AndroidJavaProxy listener = new IAPICallListener(success, fail);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
@@ -164,7 +164,7 @@ namespace LWSDK
 
         public static void reportEnterStage(int stage, Success success, Fail fail)
         {
-            AndroidJavaObject listener = new IAPICallListener(success, fail);
+            AndroidJavaProxy listener = new IAPICallListener(success, fail);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
@@ -176,7 +176,7 @@ namespace LWSDK
         public static void reportEndStage(int stage, int status, int continueTimes, int operateTimes, int costTime,
             Success success, Fail fail)
         {
-            AndroidJavaObject listener = new IAPICallListener(success, fail);
+            AndroidJavaProxy listener = new IAPICallListener(success, fail);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
@@ -188,7 +188,7 @@ namespace LWSDK
 
         public static void checkAndroidUpdate(Success success, Fail fail)
         {
-            AndroidJavaObject listener = new IAPICallListener(success, fail);
+            AndroidJavaProxy listener = new IAPICallListener(success, fail);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
@@ -199,7 +199,7 @@ namespace LWSDK
 
         public static void verifyApkSign(Success success, Fail fail)
         {
-            AndroidJavaObject listener = new IAPICallListener(success, fail);
+            AndroidJavaProxy listener = new IAPICallListener(success, fail);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
@@ -251,7 +251,7 @@ namespace LWSDK
 
         public static void showSplashAd(string loc, Success success, Fail fail)
         {
-            AndroidJavaObject listener = new ISplashAdListener(success, fail);
+            AndroidJavaProxy listener = new ISplashAdListener(success, fail);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
@@ -308,7 +308,7 @@ namespace LWSDK
 
         public static void showFullscreenVideo(string loc, Success success, Fail fail)
         {
-            AndroidJavaObject listener = new IFullScreenVideoAdListener(success, fail);
+            AndroidJavaProxy listener = new IFullScreenVideoAdListener(success, fail);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
@@ -370,7 +370,7 @@ namespace LWSDK
 
         public static void showRewardVideo(string loc, Success success, Fail fail)
         {
-            AndroidJavaObject listener = new IRewardVideoAdListener(success, fail);
+            AndroidJavaProxy listener = new IRewardVideoAdListener(success, fail);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
@@ -460,7 +460,7 @@ namespace LWSDK
         public static void createBanner(string loc, CallBack callBack, LoadCallBack loadCallBack,
             ShowCallBack showCallBack, CloseCallBack closeCallBack, ErrorCallBack errorCallBack)
         {
-            AndroidJavaObject listener =
+            AndroidJavaProxy listener =
                 new IBannerAdListener(callBack, loadCallBack, showCallBack, closeCallBack, errorCallBack);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
@@ -584,7 +584,7 @@ namespace LWSDK
         public static void createFeed(string loc, CallBack callBack, LoadCallBack loadCallBack, ShowCallBack showCallBack,
             CloseCallBack closeCallBack, ErrorCallBack errorCallBack)
         {
-            AndroidJavaObject listener =
+            AndroidJavaProxy listener =
                 new IFeedAdListener(callBack, loadCallBack, showCallBack, closeCallBack, errorCallBack);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
@@ -720,7 +720,7 @@ namespace LWSDK
 
         public static void autoRunFeed(string loc, int interval, float width, float height, Success success, Fail fail)
         {
-            AndroidJavaObject listener = new IAutoFeedListener(success, fail);
+            AndroidJavaProxy listener = new IAutoFeedListener(success, fail);
             var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                 .GetStatic<AndroidJavaObject>("currentActivity");
             activity.Call("runOnUiThread",

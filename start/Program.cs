@@ -1,0 +1,107 @@
+// The start: stands in for the Unity player. It registers each scene's roots, loads the boot
+// scene and steps frames in real time. It is the touch screen and the screen: stdin lines
+// `tap NAME`, `type NAME TEXT`, `back`, `wait SECONDS` and `quit`; each Text's new content is
+// printed as `NAME: text`, beside the game's own Debug.Log lines.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using StandIn;
+using UnityEngine;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        var saveFolder = Path.GetFullPath(args.Length > 0 ? args[0] : "save");
+        Directory.CreateDirectory(saveFolder);
+        Engine.Reset(saveFolder);
+        RegisterScenes();
+        Engine.TextChanged += text => Console.WriteLine(text.name + ": " + text.text);
+        var quit = false;
+        com.garvemex.gunfps.LWPlayerActivity.Quit += () => quit = true;
+
+        var commands = new BlockingCollection<string>();
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null) commands.Add(line);
+            commands.Add("quit");
+        }) { IsBackground = true }.Start();
+
+        Console.WriteLine("Save folder: " + saveFolder);
+        Engine.LoadScene("Boot");
+        var clock = Stopwatch.StartNew();
+        var last = clock.Elapsed.TotalSeconds;
+        var nextCommand = last + 0.5;
+        while (!quit)
+        {
+            Thread.Sleep(33);
+            var now = clock.Elapsed.TotalSeconds;
+            Engine.Step((float)Math.Min(now - last, 0.1));
+            last = now;
+            if (now < nextCommand || !commands.TryTake(out var command)) continue;
+            nextCommand = now + 0.5;
+            quit = Run(command.Trim(), ref nextCommand);
+        }
+        Console.Out.Flush();
+        Environment.Exit(0);
+    }
+
+    /// <summary>Scene roots, as the scenes of the build carry them.</summary>
+    public static void RegisterScenes()
+    {
+        Engine.RegisterScene("Boot", () =>
+        {
+            var main = new GameObject("Main");
+            main.AddComponent<Main>();
+            main.AddComponent<GloablCanvasManager>();
+            main.AddComponent<AudioManager>();
+            main.AddComponent<BlackManager>();
+        });
+        Engine.RegisterScene("MainScene", () => new GameObject("MainCanvas").AddComponent<MainSceneController>());
+        Engine.RegisterScene("GameScene", () =>
+        {
+            new GameObject("GameScene").AddComponent<GameSceneController>();
+            new GameObject("GameCanvas").AddComponent<GameSceneUIController>();
+        });
+        Engine.RegisterScene("EndlessScene", () =>
+        {
+            new GameObject("EndlessScene").AddComponent<EndlessSceneController>();
+            new GameObject("EndlessCanvas").AddComponent<EndlessSceneUIController>();
+        });
+    }
+
+    /// <summary>Runs one typed line; true when the player quits.</summary>
+    private static bool Run(string line, ref double nextCommand)
+    {
+        var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0) return false;
+        switch (parts[0])
+        {
+            case "tap" when parts.Length > 1:
+                var name = line.Substring(4).Trim();
+                if (!Engine.Tap(name)) Console.WriteLine("(no active button " + name + ")");
+                return false;
+            case "type" when parts.Length > 2:
+                if (!Engine.Type(parts[1], parts[2])) Console.WriteLine("(no input " + parts[1] + ")");
+                return false;
+            case "back":
+                Engine.PressKey(KeyCode.Escape);
+                return false;
+            case "wait" when parts.Length > 1 && double.TryParse(parts[1], out var seconds):
+                nextCommand += seconds;
+                return false;
+            case "quit":
+                Engine.SendApplicationMessage("OnApplicationFocus", false);
+                Engine.SendApplicationMessage("OnApplicationPause", true);
+                for (var i = 0; i < 5; i++) Engine.Step(0.033f);
+                Engine.SendApplicationMessage("OnApplicationQuit");
+                return true;
+            default:
+                Console.WriteLine("(commands: tap NAME, type NAME TEXT, back, wait SECONDS, quit)");
+                return false;
+        }
+    }
+}

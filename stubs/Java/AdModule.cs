@@ -1,0 +1,158 @@
+// Stand-in for the native SDK's ad side: com.garvemex.gsdk.ad.AdModule, the banner and feed objects
+// it creates, and the ad backend's com.garvemex.gsdk.backend.oppo.OppoFeedAd / OppoBackend. There is
+// no ad network: every ad shows and closes at once, and a rewarded video is watched to the end
+// (its reward, complete and close callbacks run). Each ad call is logged with its placement.
+using UnityEngine;
+
+namespace com.garvemex.gsdk.ad
+{
+    /// <summary>The ad object passed to listener callbacks.</summary>
+    public class AdInfo
+    {
+        public string loc;
+
+        public AdInfo(string loc) => this.loc = loc;
+    }
+
+    public class AdModule
+    {
+        private static readonly AdModule _instance = new AdModule();
+
+        public static void init(AdInitParam param, object activity) => Debug.Log("Ad: init, channel " + param.channel);
+
+        public static AdModule getInstance() => _instance;
+
+        public static void closeAutoAd() => Debug.Log("Ad: auto feed closed");
+
+        public static void autoRunFeed(string loc, int interval, float width, float height, AndroidJavaProxy listener)
+        {
+            Debug.Log($"Ad: auto feed '{loc}' every {interval}s");
+            listener.Invoke("onSuccess", new object[] { 0, "ok" });
+        }
+
+        public void prepareAllVideoAd() => Debug.Log("Ad: videos prepared");
+
+        public void showSplashAd(string loc, AndroidJavaProxy listener)
+        {
+            Debug.Log($"Ad: splash '{loc}' shown");
+            var ad = new AdInfo(loc);
+            listener.Invoke("onAdShow", new object[] { ad });
+            listener.Invoke("onAdClose", new object[] { ad });
+        }
+
+        public void showFullscreenVideo(string loc, AndroidJavaProxy listener)
+        {
+            Debug.Log($"Ad: fullscreen video '{loc}' shown");
+            var ad = new AdInfo(loc);
+            listener.Invoke("onAdShow", new object[] { ad });
+            listener.Invoke("onAdComplete", new object[] { ad });
+            listener.Invoke("onAdClose", new object[] { ad });
+        }
+
+        public void showRewardVideo(string loc, AndroidJavaProxy listener)
+        {
+            Debug.Log($"Ad: rewarded video '{loc}' watched");
+            var ad = new AdInfo(loc);
+            listener.Invoke("onAdShow", new object[] { ad });
+            listener.Invoke("onAdVerify", new object[] { ad, true });
+            listener.Invoke("onAdComplete", new object[] { ad });
+            listener.Invoke("onAdClose", new object[] { ad });
+        }
+
+        public BannerAd createBanner(string loc, AndroidJavaProxy listener) => new BannerAd(loc, listener);
+
+        public FeedAd createFeed(string loc, AndroidJavaProxy listener) => new FeedAd(loc, listener);
+    }
+
+    public class BannerAd
+    {
+        private readonly AdInfo _ad;
+        private readonly AndroidJavaProxy _listener;
+
+        public BannerAd(string loc, AndroidJavaProxy listener)
+        {
+            _ad = new AdInfo(loc);
+            _listener = listener;
+        }
+
+        public void loadAd(float width, float height)
+        {
+            Debug.Log($"Ad: banner '{_ad.loc}' loaded");
+            _listener.Invoke("onAdLoaded", new object[] { _ad });
+        }
+
+        public void showAd(float x, float y)
+        {
+            Debug.Log($"Ad: banner '{_ad.loc}' shown");
+            _listener.Invoke("onAdShow", new object[] { _ad });
+        }
+
+        public void hideAd()
+        {
+            Debug.Log($"Ad: banner '{_ad.loc}' closed");
+            _listener.Invoke("onAdClose", new object[] { _ad });
+        }
+    }
+
+    public class FeedAd
+    {
+        private readonly AdInfo _ad;
+        private readonly AndroidJavaProxy _listener;
+        private float _adHeight;
+
+        public FeedAd(string loc, AndroidJavaProxy listener)
+        {
+            _ad = new AdInfo(loc);
+            _listener = listener;
+        }
+
+        public void init(int type, bool isCloseButtonInLeft, bool isCloseButtonClickToWatchAd, bool isShowWatchAdButton,
+            int delay)
+        {
+        }
+
+        public void init(int reportAdShow)
+        {
+        }
+
+        /// <summary>The whole screen's height.</summary>
+        public float getWindowHeight() => Screen.height;
+
+        /// <summary>The height the feed was last loaded with.</summary>
+        public float getAdHeight() => _adHeight;
+
+        public void loadAd(float width, float height)
+        {
+            _adHeight = height;
+            Debug.Log($"Ad: feed '{_ad.loc}' loaded");
+            _listener.Invoke("onAdLoaded", new object[] { _ad });
+        }
+
+        public void showAd(float x, float y)
+        {
+            Debug.Log($"Ad: feed '{_ad.loc}' shown");
+            _listener.Invoke("onAdShow", new object[] { _ad });
+        }
+
+        public void hideAd()
+        {
+            Debug.Log($"Ad: feed '{_ad.loc}' closed");
+            _listener.Invoke("onAdClose", new object[] { _ad });
+        }
+
+        public void onClickBack() => Debug.Log($"Ad: feed '{_ad.loc}' back pressed");
+    }
+}
+
+namespace com.garvemex.gsdk.backend.oppo
+{
+    public class OppoFeedAd
+    {
+        public static void setIsAutoRun(bool isAuto) => Debug.Log("Ad: auto feed " + (isAuto ? "on" : "off"));
+    }
+
+    public class OppoBackend
+    {
+        public static void oppoAdAccess() => Debug.Log("Ad: backend access");
+    }
+}

@@ -1,0 +1,75 @@
+// Stand-in for UnityEngine.SceneManagement and UnityEngine.Networking: scenes come from the
+// factories the host registers (StandIn.Engine.RegisterScene); web requests read a file path or
+// an http(s) URL and complete on a later frame.
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+using StandIn;
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
+        public static AsyncOperation LoadSceneAsync(string sceneName) => new SceneLoad(sceneName);
+
+        private sealed class SceneLoad : AsyncOperation
+        {
+            private readonly string _scene;
+            public SceneLoad(string scene) => _scene = scene;
+            internal override bool Poll() => base.Poll() && allowSceneActivation;
+
+            internal override void Finish()
+            {
+                Engine.LoadScene(_scene);
+                base.Finish();
+            }
+        }
+    }
+}
+
+namespace UnityEngine.Networking
+{
+    public class DownloadHandler
+    {
+        public string text { get; internal set; }
+    }
+
+    public sealed class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        private readonly Task<string> _task;
+        private readonly UnityWebRequest _request;
+
+        internal UnityWebRequestAsyncOperation(UnityWebRequest request, Task<string> task)
+        {
+            _request = request;
+            _task = task;
+        }
+
+        internal override bool Poll() => base.Poll() && _task.IsCompleted;
+
+        internal override void Finish()
+        {
+            _request.downloadHandler.text = _task.IsCompletedSuccessfully ? _task.Result : "";
+            if (!_task.IsCompletedSuccessfully) Debug.LogError("UnityWebRequest " + _request.url + ": " + _task.Exception?.GetBaseException().Message);
+            base.Finish();
+        }
+    }
+
+    public class UnityWebRequest
+    {
+        internal string url;
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
+
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            var task = url.StartsWith("http", StringComparison.OrdinalIgnoreCase)
+                ? new HttpClient().GetStringAsync(url)
+                : Task.Run(() => File.ReadAllText(url.StartsWith("file://") ? new Uri(url).LocalPath : url));
+            return new UnityWebRequestAsyncOperation(this, task);
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the game as the start does: scenes registered by the start, frames stepped by hand, a
+/// fresh save folder and fresh singletons for each test.
+/// </summary>
+public sealed class GameHarness : IDisposable
+{
+    public readonly string SaveFolder;
+    public readonly List<string> Log = new List<string>();
+
+    public GameHarness(string saveFolder = null)
+    {
+        SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(SaveFolder);
+        ResetGameStatics();
+        Engine.Reset(SaveFolder);
+        Engine.Log = line =>
+        {
+            lock (Log) Log.Add(line);
+        };
+        Program.RegisterScenes();
+    }
+
+    /// <summary>Loads the boot scene and runs until the home screen has started.</summary>
+    public MainSceneController Boot()
+    {
+        Engine.LoadScene("Boot");
+        Assert.True(RunUntil(() => Home != null && Started(Home), 60), "home screen never opened:\n" + string.Join("\n", Log.TakeLast(30)));
+        Run(0.5f);
+        return Home;
+    }
+
+    public MainSceneController Home => Find<MainSceneController>();
+
+    public void Run(float seconds, float dt = 0.05f)
+    {
+        for (float t = 0; t < seconds; t += dt) Engine.Step(dt);
+    }
+
+    public bool RunUntil(Func<bool> done, float maxSeconds, float dt = 0.05f)
+    {
+        for (float t = 0; t < maxSeconds; t += dt)
+        {
+            if (done()) return true;
+            Engine.Step(dt);
+            System.Threading.Thread.Sleep(1); // lets file reads and the earnings thread move on
+        }
+        return done();
+    }
+
+    public void Tap(string name)
+    {
+        Assert.True(Engine.Tap(name), "no active button " + name);
+        Engine.Step(0.05f);
+    }
+
+    public static T Find<T>() where T : class
+    {
+        for (var i = Engine.Objects.Count - 1; i >= 0; i--)
+            if (Engine.Objects[i].GetComponent<T>() is T found && found as UnityEngine.Object) return found;
+        return null;
+    }
+
+    public static bool Started(MonoBehaviour b) =>
+        (bool)typeof(MonoBehaviour).GetField("started", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(b);
+
+    /// <summary>The engine errors seen so far, as text (the game's exceptions are logged, as Unity does).</summary>
+    public string Errors => string.Join("\n", Engine.Errors.Select(e => e.ToString()));
+
+    public void Dispose()
+    {
+        StopEarnings();
+        Engine.Log = Console.WriteLine;
+    }
+
+    private static void StopEarnings()
+    {
+        var field = typeof(EarningsManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
+        (field?.GetValue(null) as EarningsManager)?.StopEaring();
+    }
+
+    /// <summary>Singletons and static queues of the game start empty, as in a new process.</summary>
+    private static void ResetGameStatics()
+    {
+        StopEarnings();
+        foreach (var type in typeof(Main).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters) continue;
+            foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (f.IsLiteral) continue;
+                if (f.FieldType == type && !f.IsInitOnly) f.SetValue(null, null);
+                else if (f.GetValue(null) is IList list && !list.IsFixedSize) list.Clear();
+                else if (f.GetValue(null) is IDictionary dictionary) dictionary.Clear();
+            }
+        }
+    }
+}
