@@ -59,18 +59,28 @@ public sealed class GameHarness : IDisposable
         return done();
     }
 
+    /// <summary>Steps frames in real time, for the earnings thread, which counts its own ticks.</summary>
+    public bool WaitReal(Func<bool> done, float maxSeconds)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < maxSeconds)
+        {
+            if (done()) return true;
+            System.Threading.Thread.Sleep(33);
+            Engine.Step(0.033f);
+        }
+        return done();
+    }
+
     public void Tap(string name)
     {
         Assert.True(Engine.Tap(name), "no active button " + name);
         Engine.Step(0.05f);
     }
 
-    public static T Find<T>() where T : class
-    {
-        for (var i = Engine.Objects.Count - 1; i >= 0; i--)
-            if (Engine.Objects[i].GetComponent<T>() is T found && found as UnityEngine.Object) return found;
-        return null;
-    }
+    public static T Find<T>(string name = null) where T : class => Engine.Find<T>(name);
+
+    public static string TextOf(string name) => Engine.Find<UnityEngine.UI.Text>(name)?.text;
 
     public static bool Started(MonoBehaviour b) =>
         (bool)typeof(MonoBehaviour).GetField("started", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(b);

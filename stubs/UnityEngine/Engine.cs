@@ -194,6 +194,17 @@ namespace StandIn
             return false;
         }
 
+        /// <summary>The newest live component of type T, on an object named name if one is given.</summary>
+        public static T Find<T>(string name = null) where T : class
+        {
+            for (var i = _objects.Count - 1; i >= 0; i--)
+            {
+                if (name != null && _objects[i].name != name) continue;
+                if (_objects[i].GetComponentStrict(typeof(T)) is T found) return found;
+            }
+            return null;
+        }
+
         internal static void RaiseTextChanged(UnityEngine.UI.Text text) => TextChanged?.Invoke(text);
         internal static void OnFrame(Action hook) => FrameHook += hook;
         internal static void OnReset(Action hook) => ResetHook += hook;
