@@ -375,6 +375,18 @@ public class ItemController : MonoBehaviour,
         return true;
     }
 
+    // 隐藏升级特效
+    private void HideUpgradeEffect()
+    {
+        UpgradeEffectGameObject.SetActive(false);
+    }
+
+    // 隐藏生成特效
+    private void HideCreatEffect()
+    {
+        CreatEffectGameObject.SetActive(false);
+    }
+
     private void _updateGunAni()
     {
         // The child count is read once and GetChild(0) is destroyed each time. Destroy is deferred
