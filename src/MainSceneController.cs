@@ -983,11 +983,10 @@ public class MainSceneController : MonoBehaviour
      }
 
     /// <summary>
-    /// gainGate is a fraction and gainsBonus a multiplier, so gainGate 0.2 and gainsBonus 1.5 show
-    /// +70%.
+    /// gainGate and gainsBonus are both multipliers, so gainGate 1.2 and gainsBonus 1.5 show +70%.
     /// </summary>
     private void _updateEaringRateText(){
-        float rate=PrivilegeManager.Instance.gainGate*100f+(PrivilegeManager.Instance.gainsBonus-1)*100f;
+        float rate=(PrivilegeManager.Instance.gainGate-1)*100f+(PrivilegeManager.Instance.gainsBonus-1)*100f;
         EaringRateText.text="+"+rate+"%";
     }
     private void _updateSpeedText(){
