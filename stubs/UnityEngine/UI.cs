@@ -89,7 +89,10 @@ namespace UnityEngine.UI
     {
         private Color _color = Color.white;
         public virtual Color color { get => _color; set => _color = value; }
-        public virtual Material material { get; set; }
+        // Unity answers the shared default UI material while none is set.
+        private static readonly Material _defaultMaterial = new Material((Shader)null) { name = "Default UI Material" };
+        private Material _material;
+        public virtual Material material { get => _material ?? _defaultMaterial; set => _material = value; }
         public RectTransform rectTransform => (RectTransform)transform;
     }
 
