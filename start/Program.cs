@@ -1,14 +1,16 @@
 // The start: stands in for the Unity player. It registers each scene's roots, loads the boot
 // scene and steps frames in real time. It is the touch screen and the screen: stdin lines
-// `tap NAME`, `type NAME TEXT`, `back`, `wait SECONDS` and `quit`; each Text's new content is
+// `tap NAME [TIMES]`, `type NAME TEXT`, `back`, `wait SECONDS` and `quit`; each Text's new content is
 // printed as `NAME: text`, beside the game's own Debug.Log lines.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using StandIn;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -60,7 +62,31 @@ public static class Program
             main.AddComponent<AudioManager>();
             main.AddComponent<BlackManager>();
         });
-        Engine.RegisterScene("MainScene", () => new GameObject("MainCanvas").AddComponent<MainSceneController>());
+        Engine.RegisterScene("MainScene", () =>
+        {
+            // What placeholders cannot bring: the sidebar (no field names it), the about page's
+            // web view, the notice prefab (opened by a bare Instantiate) and the dial prefab with
+            // its six slots; prefabs are kept under an inactive holder.
+            var home = new GameObject("MainCanvas").AddComponent<MainSceneController>();
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            GameObject Child(string name, Transform parent)
+            {
+                var go = new GameObject(name);
+                go.transform.SetParent(parent);
+                return go;
+            }
+            Child("Sidebar", home.transform).AddComponent<SidebarController>();
+            home.AboutWebView = Child("AboutWebView", home.transform);
+            home.AboutWebView.SetActive(false);
+            home.AboutWebView.AddComponent<WebViewController>();
+            home.NoticeDialog = Child("NoticeDialog", prefabs.transform);
+            home.NoticeDialog.AddComponent<NoticeViewController>();
+            home.DialDialog = Child("DialDialog", prefabs.transform);
+            var dial = home.DialDialog.AddComponent<DialDialogController>();
+            dial.ItemTextList = new List<Text>();
+            for (var i = 0; i < 6; i++) dial.ItemTextList.Add(Child("ItemTextList" + i, dial.transform).AddComponent<Text>());
+        });
         Engine.RegisterScene("GameScene", () =>
         {
             new GameObject("GameScene").AddComponent<GameSceneController>();
@@ -82,7 +108,10 @@ public static class Program
         {
             case "tap" when parts.Length > 1:
                 var name = line.Substring(4).Trim();
-                if (!Engine.Tap(name)) Console.WriteLine("(no active button " + name + ")");
+                var times = 1;
+                if (parts.Length > 2 && int.TryParse(parts[2], out times)) name = parts[1];
+                for (var i = 0; i < Math.Max(times, 1); i++)
+                    if (!Engine.Tap(name)) Console.WriteLine("(no active button " + name + ")");
                 return false;
             case "type" when parts.Length > 2:
                 if (!Engine.Type(parts[1], parts[2])) Console.WriteLine("(no input " + parts[1] + ")");

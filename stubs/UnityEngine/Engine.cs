@@ -146,25 +146,40 @@ namespace StandIn
 
         public static void PressKey(KeyCode key) => Input.Press(key);
 
-        /// <summary>Presses the active Button or Toggle on the newest object named name.</summary>
+        /// <summary>
+        /// Presses the active Button or Toggle on the newest object named name; "NAME#N" presses
+        /// the N-th such button, oldest first (the N-th row of a list).
+        /// </summary>
         public static bool Tap(string name)
         {
+            var hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out var n) && n > 0)
+            {
+                foreach (var go in _objects.ToArray())
+                    if (go.name == name.Substring(0, hash) && go.activeInHierarchy && Press(go, false) && --n == 0) return Press(go, true);
+                return false;
+            }
             for (var i = _objects.Count - 1; i >= 0; i--)
             {
                 var go = _objects[i];
-                if (go.name != name || !go.activeInHierarchy) continue;
-                foreach (var c in go.components)
+                if (go.name == name && go.activeInHierarchy && Press(go, true)) return true;
+            }
+            return false;
+        }
+
+        private static bool Press(GameObject go, bool press)
+        {
+            foreach (var c in go.components)
+            {
+                if (c is UnityEngine.UI.Button button && button.isActiveAndEnabled && button.interactable)
                 {
-                    if (c is UnityEngine.UI.Button button && button.isActiveAndEnabled && button.interactable)
-                    {
-                        button.onClick.Invoke();
-                        return true;
-                    }
-                    if (c is UnityEngine.UI.Toggle toggle && toggle.isActiveAndEnabled && toggle.interactable)
-                    {
-                        toggle.isOn = !toggle.isOn;
-                        return true;
-                    }
+                    if (press) button.onClick.Invoke();
+                    return true;
+                }
+                if (c is UnityEngine.UI.Toggle toggle && toggle.isActiveAndEnabled && toggle.interactable)
+                {
+                    if (press) toggle.isOn = !toggle.isOn;
+                    return true;
                 }
             }
             return false;
