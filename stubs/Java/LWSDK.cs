@@ -2,7 +2,9 @@
 // com.garvemex.gsdk.api.BasicAPI and the result object its listeners receive. There is no sign-in
 // and no game server: login answers from the local save folder (Application.persistentDataPath)
 // and from game_conf.json beside the build (stubs/Java/game_conf.json), updateArchiveInfo keeps the
-// archive in that folder, the reports are logged, and checkAndroidUpdate answers "no update".
+// archive in that folder, and the reports are logged. What the server decides for a player comes
+// from an optional server.json in the save folder: "audit_status" (0 when absent) and "update"
+// ({force_update, download_url, description}: the update on offer; absent, there is none).
 // verifyApkSign is the official-build (anti-piracy) check; this stand-in is not an official build,
 // so the check stays in force and is REFUSED: it answers is_offical 0, and the game then shows its
 // own warning through LWPlayerActivity.showUpdate.
@@ -41,6 +43,7 @@ namespace com.garvemex.gsdk
 
         private static string ArchivePath => Path.Combine(Application.persistentDataPath, "sdk_archive.json");
         private static string UidPath => Path.Combine(Application.persistentDataPath, "sdk_uid.txt");
+        private static string ServerPath => Path.Combine(Application.persistentDataPath, "server.json");
         private static string GameConfPath => Path.Combine(AppContext.BaseDirectory, "Java", "game_conf.json");
 
         public static void init(InitParam param, object activity) => Debug.Log("SDK: init, channel " + param.chn);
@@ -55,7 +58,7 @@ namespace com.garvemex.gsdk
                 {
                     ["conf"] = new JObject
                     {
-                        ["audit_status"] = 0,
+                        ["audit_status"] = Server()["audit_status"] ?? 0,
                         ["game_conf"] = JArray.Parse(File.ReadAllText(GameConfPath)),
                     },
                     ["hashed_uid"] = Uid(),
@@ -102,15 +105,17 @@ namespace com.garvemex.gsdk
             Succeed(listener, null);
         }
 
+        /// <summary>The game reads onSuccess as "an update is out", so no update answers onFail.</summary>
         public static void checkAndroidUpdate(AndroidJavaProxy listener)
         {
-            Debug.Log("SDK: no update");
-            Succeed(listener, new JObject
+            if (!(Server()["update"] is JObject update))
             {
-                ["force_update"] = 0,
-                ["download_url"] = "",
-                ["description"] = new JArray(),
-            });
+                Debug.Log("SDK: no update");
+                listener.Invoke("onFail", new object[] { 1, "no update" });
+                return;
+            }
+            Debug.Log("SDK: update " + update["download_url"]);
+            Succeed(listener, update);
         }
 
         /// <summary>Refused: this is not an official build (see the top comment).</summary>
@@ -123,6 +128,8 @@ namespace com.garvemex.gsdk
                 ["offical_download_url"] = "https://game.example/download",
             });
         }
+
+        private static JObject Server() => File.Exists(ServerPath) ? JObject.Parse(File.ReadAllText(ServerPath)) : new JObject();
 
         /// <summary>The player's id: made once per save folder and kept there.</summary>
         private static string Uid()
