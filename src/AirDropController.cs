@@ -207,7 +207,7 @@ public class AirDropController : MonoBehaviour
             {
                 // The prop is counted at once, while the on-screen counter refreshes only when the
                 // icon reaches propPoint.
-                PlayerInfoManager.Instance.propCountList[itemInfo.ItemID]++;
+                PlayerInfoManager.Instance.propCountList[itemInfo.ItemID] += (int)itemInfo.Count;
                 var propPrefab = Instantiate(PropPrefab, transform);
                 var path = ConfigManager.Instance.GetPropInfomationConfig(itemInfo.ItemID).RewardPrefabName;
                 propPrefab.GetComponent<Image>().sprite = Resources.Load<Sprite>(path);

@@ -140,6 +140,7 @@ public class SDKManager : MonoBehaviour
         {
             Debug.Log(code + "  " + msg);
             Debug.Log("展示激励视频成功");
+            TaskManager.Instance.SetTaskTimes(GameType.TaskLoc.daily_video.ToString());
             succeedBack();
         },
         (code, msg) =>

@@ -155,7 +155,7 @@ public class UpdateManager
                 });
         if (status)
         {
-            result = false;
+            return result;
         }
         else if (result && !isUpdate && ConfigManager.Instance.AuditStatus<1)
         {
