@@ -783,8 +783,17 @@ namespace StandIn
 
         private static GameObject NewPlaceholder(Component owner, string name)
         {
+            // Prefab content sits in groups, and the game hides a field's parent or grandparent
+            // (NewSucceedDialogController.cs:142): two blank groups keep that from hiding the owner.
+            var parent = owner.transform;
+            for (var i = 0; i < 2; i++)
+            {
+                var group = new GameObject(name + "Group") { placeholder = true };
+                Reparent(group.transform, parent);
+                parent = group.transform;
+            }
             var go = new GameObject(name) { placeholder = true };
-            Reparent(go.transform, owner.transform);
+            Reparent(go.transform, parent);
             return go;
         }
 
