@@ -9,7 +9,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The campaign level (GameScene) and its dialogs, played through the scene's own controllers.
+/// The battle jobs, played through the scenes' own controllers: here the campaign level (GameScene)
+/// and its dialogs, endless mode in BattleTests.Endless.cs.
 /// Raycasts hit nothing here, so a shot that lands is the calls WeaponController.Shoot makes on a
 /// hit, and an animation event is the method it calls (Shoot, ShotComplete, AttackHit, ...).
 /// </summary>
