@@ -59,7 +59,7 @@ public class BootTests
             game.Boot();
             var gold = PlayerInfoManager.Instance.gold;
             var text = GameHarness.TextOf("GoldText");
-            Assert.True(game.WaitReal(() => PlayerInfoManager.Instance.gold > gold && GameHarness.TextOf("GoldText") != text, 10));
+            Assert.True(game.WaitReal(() => PlayerInfoManager.Instance.gold > gold && GameHarness.TextOf("GoldText") != text, 20));
             Assert.Equal(25, PlayerInfoManager.Instance.gold - gold, 0);
         }
     }

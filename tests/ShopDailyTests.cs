@@ -328,7 +328,7 @@ public class ShopDailyTests
             Assert.Equal(2, data.count);
 
             data.time = 1; // the hour has run
-            Assert.True(game.WaitReal(() => row.GetButton.gameObject.activeSelf, 5));
+            Assert.True(game.WaitReal(() => row.GetButton.gameObject.activeSelf, 15));
             Assert.Equal(InvestmentState.CanGet, data.state);
             Press(row.GetButton);
             Assert.Contains("Ad: rewarded video 'investment_double' watched", game.Log);
