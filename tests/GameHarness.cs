@@ -82,8 +82,7 @@ public sealed class GameHarness : IDisposable
 
     public static string TextOf(string name) => Engine.Find<UnityEngine.UI.Text>(name)?.text;
 
-    public static bool Started(MonoBehaviour b) =>
-        (bool)typeof(MonoBehaviour).GetField("started", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(b);
+    public static bool Started(MonoBehaviour b) => b.started;
 
     /// <summary>The engine errors seen so far, as text (the game's exceptions are logged, as Unity does).</summary>
     public string Errors => string.Join("\n", Engine.Errors.Select(e => e.ToString()));

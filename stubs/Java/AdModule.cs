@@ -64,47 +64,40 @@ namespace com.garvemex.gsdk.ad
         public FeedAd createFeed(string loc, AndroidJavaProxy listener) => new FeedAd(loc, listener);
     }
 
+    /// <summary>A banner or feed ad placed on screen: load, show and hide answer at once.</summary>
     public class BannerAd
     {
+        private readonly string _kind;
         private readonly AdInfo _ad;
         private readonly AndroidJavaProxy _listener;
 
-        public BannerAd(string loc, AndroidJavaProxy listener)
+        public BannerAd(string loc, AndroidJavaProxy listener) : this("banner", loc, listener) { }
+
+        protected BannerAd(string kind, string loc, AndroidJavaProxy listener)
         {
+            _kind = kind;
             _ad = new AdInfo(loc);
             _listener = listener;
         }
 
-        public void loadAd(float width, float height)
-        {
-            Debug.Log($"Ad: banner '{_ad.loc}' loaded");
-            _listener.Invoke("onAdLoaded", new object[] { _ad });
-        }
+        protected string loc => _ad.loc;
 
-        public void showAd(float x, float y)
-        {
-            Debug.Log($"Ad: banner '{_ad.loc}' shown");
-            _listener.Invoke("onAdShow", new object[] { _ad });
-        }
+        public virtual void loadAd(float width, float height) => Answer("loaded", "onAdLoaded");
+        public void showAd(float x, float y) => Answer("shown", "onAdShow");
+        public void hideAd() => Answer("closed", "onAdClose");
 
-        public void hideAd()
+        private void Answer(string what, string callback)
         {
-            Debug.Log($"Ad: banner '{_ad.loc}' closed");
-            _listener.Invoke("onAdClose", new object[] { _ad });
+            Debug.Log($"Ad: {_kind} '{_ad.loc}' {what}");
+            _listener.Invoke(callback, new object[] { _ad });
         }
     }
 
-    public class FeedAd
+    public class FeedAd : BannerAd
     {
-        private readonly AdInfo _ad;
-        private readonly AndroidJavaProxy _listener;
         private float _adHeight;
 
-        public FeedAd(string loc, AndroidJavaProxy listener)
-        {
-            _ad = new AdInfo(loc);
-            _listener = listener;
-        }
+        public FeedAd(string loc, AndroidJavaProxy listener) : base("feed", loc, listener) { }
 
         public void init(int type, bool isCloseButtonInLeft, bool isCloseButtonClickToWatchAd, bool isShowWatchAdButton,
             int delay)
@@ -121,26 +114,13 @@ namespace com.garvemex.gsdk.ad
         /// <summary>The height the feed was last loaded with.</summary>
         public float getAdHeight() => _adHeight;
 
-        public void loadAd(float width, float height)
+        public override void loadAd(float width, float height)
         {
             _adHeight = height;
-            Debug.Log($"Ad: feed '{_ad.loc}' loaded");
-            _listener.Invoke("onAdLoaded", new object[] { _ad });
+            base.loadAd(width, height);
         }
 
-        public void showAd(float x, float y)
-        {
-            Debug.Log($"Ad: feed '{_ad.loc}' shown");
-            _listener.Invoke("onAdShow", new object[] { _ad });
-        }
-
-        public void hideAd()
-        {
-            Debug.Log($"Ad: feed '{_ad.loc}' closed");
-            _listener.Invoke("onAdClose", new object[] { _ad });
-        }
-
-        public void onClickBack() => Debug.Log($"Ad: feed '{_ad.loc}' back pressed");
+        public void onClickBack() => Debug.Log($"Ad: feed '{loc}' back pressed");
     }
 }
 

@@ -223,7 +223,6 @@ namespace StandIn
         internal static void RaiseTextChanged(UnityEngine.UI.Text text) => TextChanged?.Invoke(text);
         internal static void OnFrame(Action hook) => FrameHook += hook;
         internal static void OnReset(Action hook) => ResetHook += hook;
-        internal static void Post(SendOrPostCallback callback) => _context.Post(callback, null);
 
         // ---------------------------------------------------------------- registry and lifecycle
 
@@ -418,7 +417,7 @@ namespace StandIn
         {
             var received = false;
             foreach (var c in go.components.ToArray())
-                if (c is MonoBehaviour b && FindMethod(b.GetType(), methodName, 0) != null)
+                if (c is MonoBehaviour b && HasMethod(b, methodName))
                 {
                     received = true;
                     Call(b, methodName);

@@ -261,13 +261,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random _random = new System.Random();
+        private static readonly System.Random _random = new System.Random();
         private static readonly object _lock = new object();
-
-        internal static void InitState(int seed)
-        {
-            lock (_lock) _random = new System.Random(seed);
-        }
 
         /// <summary>min and max inclusive.</summary>
         public static float Range(float min, float max)
