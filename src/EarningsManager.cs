@@ -446,12 +446,13 @@ public class EarningsManager
     }
 
     /// <summary>
-    /// Minutes are not wrapped into hours. 3725 gives "62:05" and 125.4 gives "02:05".
+    /// Minutes are not wrapped into hours. 3725 gives "62:05", 125.4 gives "02:05" and 179.6 gives "03:00".
     /// </summary>
     public string ChangeTimeToShow(double num)
     {
-        string minute = ((int) (num / 60)).ToString().PadLeft(2, '0');
-        string second = Mathf.RoundToInt((float) (num % 60)).ToString().PadLeft(2, '0');
+        int total = Mathf.RoundToInt((float) num);
+        string minute = (total / 60).ToString().PadLeft(2, '0');
+        string second = (total % 60).ToString().PadLeft(2, '0');
         
         return minute + ":" + second;
     }

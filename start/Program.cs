@@ -65,9 +65,11 @@ public static class Program
         Engine.RegisterScene("MainScene", () =>
         {
             // What placeholders cannot bring: the sidebar (no field names it), the about page's
-            // web view, the notice prefab (opened by a bare Instantiate) and the dial prefab with
-            // its six slots; prefabs are kept under an inactive holder.
+            // web view, the notice prefab (opened by a bare Instantiate), the dial prefab with
+            // its six slots, the settings prefab's back-key close button, the speed-up button
+            // shown and the drop areas' tags; prefabs are kept under an inactive holder.
             var home = new GameObject("MainCanvas").AddComponent<MainSceneController>();
+            home.SpeedUpButtonVisible = true;
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
             GameObject Child(string name, Transform parent)
@@ -86,11 +88,30 @@ public static class Program
             var dial = home.DialDialog.AddComponent<DialDialogController>();
             dial.ItemTextList = new List<Text>();
             for (var i = 0; i < 6; i++) dial.ItemTextList.Add(Child("ItemTextList" + i, dial.transform).AddComponent<Text>());
+            home.SettingDialog = Child("SettingDialog", prefabs.transform);
+            var setting = home.SettingDialog.AddComponent<SettingViewController>();
+            setting.CloseBtn = Child("CloseBtn", setting.transform).AddComponent<Button>();
+            setting.CloseBtn.gameObject.AddComponent<NomalBlackComponent>();
+            home.SellArea = Child("SellArea", home.transform).AddComponent<Image>();
+            home.SellArea.tag = "Sell";
+            home.showAreaController = Child("showAreaController", home.transform).AddComponent<ShowGunAreaController>();
+            home.showAreaController.tag = "ShowArea";
         });
         Engine.RegisterScene("GameScene", () =>
         {
             new GameObject("GameScene").AddComponent<GameSceneController>();
-            new GameObject("GameCanvas").AddComponent<GameSceneUIController>();
+            // The trial-gun list's slots stay hidden until the list fills them.
+            var ui = new GameObject("GameCanvas").AddComponent<GameSceneUIController>();
+            ui.gunListController = new GameObject("gunListController").AddComponent<ChoseGunListController>();
+            ui.gunListController.transform.SetParent(ui.transform);
+            ui.gunListController.itemList = new ChoseGunItemController[7];
+            for (var i = 0; i < 7; i++)
+            {
+                var slot = new GameObject("itemList" + i);
+                slot.SetActive(false);
+                slot.transform.SetParent(ui.gunListController.transform);
+                ui.gunListController.itemList[i] = slot.AddComponent<ChoseGunItemController>();
+            }
         });
         Engine.RegisterScene("EndlessScene", () =>
         {

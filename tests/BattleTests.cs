@@ -205,7 +205,7 @@ public partial class BattleTests
             var damage = player.WeaponController.WeaponDamage * 5; // laser_ctrl damage
             for (var i = 0; i < enemies.Count; i++) Assert.Equal(hp[i] - (damage - enemies[i].Defence), enemies[i].hp, 3);
 
-            Press(game, buttons[0].button);
+            game.Tap("button#1"); // the first active "button": the trial-gun slots stay hidden while empty
             Assert.Contains(game.Log, line => line.StartsWith("召唤轰炸"));
             game.Run(4);
             Assert.Equal(new[] { 1, 1, 1, 1 }, StorageManager.Instance.storage.propCountList);

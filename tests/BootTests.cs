@@ -95,7 +95,6 @@ public class BootTests
             game.Boot();
             game.Tap("SettingButton");
             var dialog = GameHarness.Find<SettingViewController>();
-            dialog.CloseBtn.gameObject.AddComponent<NomalBlackComponent>(); // as the dialog's prefab carries it
 
             Engine.PressKey(KeyCode.Escape);
             game.Run(0.5f);

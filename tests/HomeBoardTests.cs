@@ -65,9 +65,11 @@ public class HomeBoardTests
                 game.Run(2f);
                 Assert.Equal(EarningsManager.Instance.NumberFormat(offer), GameHarness.TextOf("GoldText"));
 
+                var rate = button == "VideoGetButton" ? 3 : 1; // reward_base
+                Assert.Equal("3倍领取", GameHarness.TextOf("GetButtonText"));
                 game.Tap(button);
                 game.Run(0.5f);
-                Assert.Equal(offer, Player.gold - gold, 3);
+                Assert.Equal(offer * rate, Player.gold - gold, 3);
                 Assert.Null(GameHarness.Find<OfflineDialogController>());
             }
             Assert.Equal(2, TutorialStepManager.Instance.offineGetCount);
@@ -184,7 +186,6 @@ public class HomeBoardTests
         using (var game = new GameHarness())
         {
             var home = Home(game);
-            home.SellArea.tag = "Sell";
             var gold = Player.gold;
             Drag(game, home.PointList[0], home.SellArea);
             Assert.Equal("只有一个不能出售！！", Tip);
@@ -224,7 +225,6 @@ public class HomeBoardTests
         using (var game = new GameHarness())
         {
             var home = Home(game);
-            home.SellArea.tag = "Sell";
             game.Tap("fastBuyButtonController");
             home.PointList[1].InitItem(5);
             var gold = Player.gold;
@@ -254,7 +254,6 @@ public class HomeBoardTests
             game.Tap("CloseButton");
             game.Run(0.5f);
 
-            home.showAreaController.tag = "ShowArea";
             Drag(game, home.PointList[0], home.showAreaController);
             Assert.Equal(1, Save.showGunData.level);
             Assert.Equal(1, Player.currentSelectGunLevel);
@@ -355,7 +354,6 @@ public class HomeBoardTests
         using (var game = new GameHarness())
         {
             var home = Home(game);
-            home.SpeedUpButton.gameObject.SetActive(true); // the scene's SpeedUpButtonVisible
             Assert.Equal("+0%", GameHarness.TextOf("EaringRateText"));
             var earnings = EarningsManager.Instance.GetAllEarnings();
             Player.diamond = 100;
@@ -368,6 +366,7 @@ public class HomeBoardTests
             Assert.Equal(earnings / 0.2, EarningsManager.Instance.GetAllEarnings(), 3);
             Assert.Equal("+500%", GameHarness.TextOf("SpeedUpRateText"));
             Assert.Equal("<color=#FFF71D>01:00</color>", GameHarness.TextOf("SpeedUpTimeText"));
+            Assert.Equal("03:00", EarningsManager.Instance.ChangeTimeToShow(179.6)); // not "02:60"
 
             game.Tap("SpeedUpButton");
             game.Tap("FreeGetButton");
@@ -382,7 +381,6 @@ public class HomeBoardTests
         using (var game = new GameHarness())
         {
             var home = Home(game);
-            home.SpeedUpButton.gameObject.SetActive(true);
             game.Tap("SpeedUpButton");
             game.Tap("GetDiamondButton");
             Assert.Equal("E币不足！！", Tip);

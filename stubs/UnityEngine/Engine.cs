@@ -171,14 +171,23 @@ namespace StandIn
         {
             foreach (var c in go.components)
             {
-                if (c is UnityEngine.UI.Button button && button.isActiveAndEnabled && button.interactable)
+                try
                 {
-                    if (press) button.onClick.Invoke();
-                    return true;
+                    if (c is UnityEngine.UI.Button button && button.isActiveAndEnabled && button.interactable)
+                    {
+                        if (press) button.onClick.Invoke();
+                        return true;
+                    }
+                    if (c is UnityEngine.UI.Toggle toggle && toggle.isActiveAndEnabled && toggle.interactable)
+                    {
+                        if (press) toggle.isOn = !toggle.isOn;
+                        return true;
+                    }
                 }
-                if (c is UnityEngine.UI.Toggle toggle && toggle.isActiveAndEnabled && toggle.interactable)
+                catch (Exception e)
                 {
-                    if (press) toggle.isOn = !toggle.isOn;
+                    // Unity logs a handler's exception and goes on
+                    ReportException(e);
                     return true;
                 }
             }
