@@ -45,8 +45,8 @@ public class ArrowController : MonoBehaviour
 
         // 目标在视角坐标系中的方向
         Vector3 dir = Quaternion.Inverse(_eye.rotation) * (_target.position - _eye.position);
-        double horizontal = System.Math.Sqrt(dir.x * dir.x + dir.y * dir.y);
-        double angle = System.Math.Atan2(horizontal, dir.z) * 180 / System.Math.PI;
+        float horizontal = Mathf.Sqrt(dir.x * dir.x + dir.y * dir.y);
+        float angle = Mathf.Atan2(horizontal, dir.z) * Mathf.Rad2Deg;
         if (angle <= HideAngle)
         {
             ArrowObject.SetActive(false);
@@ -55,8 +55,8 @@ public class ArrowController : MonoBehaviour
 
         ArrowObject.SetActive(true);
         // 屏幕平面上的朝向：箭头默认朝上，目标在右侧时顺时针转
-        float rotateZ = (float)(System.Math.Atan2(-dir.x, dir.y) * 180 / System.Math.PI);
-        if (horizontal < 0.001)
+        float rotateZ = Mathf.Atan2(-dir.x, dir.y) * Mathf.Rad2Deg;
+        if (horizontal < 0.001f)
         {
             // 正后方：箭头朝下
             rotateZ = 180f;

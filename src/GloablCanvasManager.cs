@@ -16,6 +16,7 @@ public class GloablCanvasManager : MonoBehaviour
     private int result;
     private int offset;
     private int targetValue;
+    private Coroutine _change;
 
     public Text TipTips;
     public Image TipTipsBg;
@@ -146,8 +147,6 @@ public class GloablCanvasManager : MonoBehaviour
             DestroyEffect();
         }
     }
-
-    private Coroutine _change;
 
     public void UpdateProgressText(int value)
     {

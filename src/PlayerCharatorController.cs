@@ -24,7 +24,7 @@ public class PlayerCharatorController : MonoBehaviour
     public float HitCountInterval = 3f;
 
     //RecoilX/RecoilY 按十分之一度计
-    private const float RecoilScale = 0.1f;
+    private const float RECOIL_SCALE = 0.1f;
 
     private BaseGameController _sceneController;
     private WeaponController _weaponController;
@@ -266,8 +266,8 @@ public class PlayerCharatorController : MonoBehaviour
 
         //拖拽转视角：向右拖向右转，向上拖向上看
         Vector2 drag = _sceneController.ActionTrigger.GetDrapVector();
-        _yaw = _clamp(_yaw - drag.x * LookSensitivity, -YawLimit, YawLimit);
-        _pitch = _clamp(_pitch + drag.y * LookSensitivity, -PitchLimit, PitchLimit);
+        _yaw = Mathf.Clamp(_yaw - drag.x * LookSensitivity, -YawLimit, YawLimit);
+        _pitch = Mathf.Clamp(_pitch + drag.y * LookSensitivity, -PitchLimit, PitchLimit);
 
         // A new gun only gets its Animator in its Start, next frame; firing before that would fail.
         if (Time.frameCount == _weaponSetupFrame) return;
@@ -301,7 +301,7 @@ public class PlayerCharatorController : MonoBehaviour
     {
         if (_recoilSpring == null) return;
         float recoilX = Random.Range(-_weaponController.RecoilX, _weaponController.RecoilX);
-        _recoilSpring.value += new Vector3(-_weaponController.RecoilY, recoilX, 0) * RecoilScale;
+        _recoilSpring.value += new Vector3(-_weaponController.RecoilY, recoilX, 0) * RECOIL_SCALE;
     }
 
     private void _updateEye()
@@ -313,12 +313,5 @@ public class PlayerCharatorController : MonoBehaviour
             recoil = _recoilSpring.value;
         }
         Eye.transform.localRotation = _initEyeRotation * Quaternion.Euler(_pitch + recoil.x, _yaw + recoil.y, 0);
-    }
-
-    private float _clamp(float value, float min, float max)
-    {
-        if (value < min) return min;
-        if (value > max) return max;
-        return value;
     }
 }

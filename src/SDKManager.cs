@@ -43,6 +43,8 @@ public class SDKManager : MonoBehaviour
 
     public string _refleshkey = "";
 
+    private float _lastAutoJumpTime = -1;
+
     public void getPhoneSize()
     {
 
@@ -340,8 +342,6 @@ public class SDKManager : MonoBehaviour
         }
         return resNum;
     }
-
-    private float _lastAutoJumpTime = -1;
 
     //是否自动跳转信息流：开关打开、审核状态为 0、距上次跳转超过间隔，再按概率（百分比）触发
     public bool checkShowAutoFeed()

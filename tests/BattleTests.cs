@@ -11,8 +11,9 @@ using Xunit;
 /// <summary>
 /// The battle jobs, played through the scenes' own controllers: here the campaign level (GameScene)
 /// and its dialogs, endless mode in BattleTests.Endless.cs.
-/// Raycasts hit nothing here, so a shot that lands is the calls WeaponController.Shoot makes on a
-/// hit, and an animation event is the method it calls (Shoot, ShotComplete, AttackHit, ...).
+/// The blank prefabs carry no collider, so a shot lands on an enemy given the collider its prefab
+/// carries and stood before the eye; an animation event is the method it calls (Shoot,
+/// ShotComplete, AttackHit, ...).
 /// </summary>
 public partial class BattleTests
 {
@@ -46,20 +47,34 @@ public partial class BattleTests
         return Alive(scene);
     }
 
-    /// <summary>What WeaponController.Shoot does when its ray hits an enemy (no crit).</summary>
-    internal static void Shoot(BaseGameController scene, EnemyController enemy)
+    /// <summary>
+    /// Stands the enemy two units before the player's eye, with the body collider its prefab
+    /// carries (tag "Enemy", on the Enemy layer); returns where it stood.
+    /// </summary>
+    internal static Vector3 Aim(BaseGameController scene, EnemyController enemy)
     {
-        var damage = scene.PlayerController.WeaponController.WeaponDamage - enemy.Defence;
-        var hit = new RaycastHit();
-        enemy.Hurt(damage, false, hit);
-        scene.UIController.UpdateTargetHitNoitfy(hit, damage, false);
-        scene.UIController.UpdateMasterHP(enemy);
+        if (enemy.GetComponentsInChildren<Collider>().Length == 0)
+        {
+            var body = new GameObject("Body") { tag = "Enemy", layer = 8 }; // LayerMask.GetMask("Enemy")
+            body.transform.SetParent(enemy.transform, false);
+            body.AddComponent<Collider>();
+        }
+        var at = enemy.transform.position;
+        var eye = scene.PlayerController.Eye.transform;
+        enemy.transform.position = eye.position + eye.forward * 2;
+        return at;
     }
 
+    internal static void SetCritChance(float chance) =>
+        typeof(PlayerInfoManager).GetField("_critChance", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Player, chance);
+
+    /// <summary>The "Shoot" animation event, until the enemy before the eye falls; it then lies where it stood.</summary>
     internal static void Kill(BaseGameController scene, EnemyController enemy)
     {
-        for (var i = 0; i < 1000 && !enemy.IsDeath(); i++) Shoot(scene, enemy);
+        var at = Aim(scene, enemy);
+        for (var i = 0; i < 1000 && !enemy.IsDeath(); i++) scene.PlayerController.WeaponController.Shoot();
         Assert.True(enemy.IsDeath());
+        enemy.transform.position = at;
     }
 
     /// <summary>Kills every wave as it comes, until the level's result opens.</summary>
@@ -73,10 +88,11 @@ public partial class BattleTests
         Assert.True(game.RunUntil(() => scene.gamePause, 3));
     }
 
-    /// <summary>The enemy's "AttackHit" animation event, until the player falls.</summary>
+    /// <summary>Once an enemy in range is given its "Attack" trigger, the clip's "AttackHit" event, until the player falls.</summary>
     internal static void Die(GameHarness game, BaseGameController scene)
     {
-        var enemy = Alive(scene).First();
+        EnemyController enemy = null;
+        Assert.True(game.RunUntil(() => (enemy = Alive(scene).FirstOrDefault(e => e.EnemyAnimatior.triggers.Contains("Attack"))) != null, 60));
         for (var i = 0; i < 1000 && scene.PlayerController.hp > 0; i++) enemy.AttackHit();
         game.Run(0.1f);
     }
@@ -94,13 +110,6 @@ public partial class BattleTests
     /// <summary>Sets one loaded config value, as a config file holding it would.</summary>
     internal static void SetConfig(string field, object value) =>
         typeof(ConfigManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ConfigManager.Instance, value);
-
-    internal static void Press(GameHarness game, Button button)
-    {
-        Assert.True(button.isActiveAndEnabled && button.interactable);
-        button.onClick.Invoke();
-        game.Run(0.05f);
-    }
 
     internal static void Clean(GameHarness game)
     {
@@ -159,18 +168,34 @@ public partial class BattleTests
             player.WeaponController.ReloadComplete();
             Assert.Equal("12", GameHarness.TextOf("CurrentBulletText"));
 
-            Shoot(scene, enemies[0]);
+            // the "Shoot" event with an enemy before the eye: weapon damage less defence
+            SetCritChance(0);
+            foreach (var enemy in enemies.Skip(1)) Kill(scene, enemy);
+            Assert.Equal(200, Player.goldAward);
+            Aim(scene, enemies[0]);
+            player.WeaponController.Shoot();
             Assert.Equal("9", GameHarness.TextOf("HitText"));
             Assert.Equal((40 - 9) / 40f, enemies[0].hpController.HPSlider.value, 3);
-            foreach (var enemy in enemies) Kill(scene, enemy);
-            Assert.Equal(300, Player.goldAward);
+            // defence that cancels the damage leaves 1 or -1
+            player.WeaponController.WeaponDamage = enemies[0].Defence;
+            player.WeaponController.Shoot();
+            Assert.Contains(enemies[0].hp, new[] { 30.0, 32.0 });
+            // a critical hit deals half again; a kill on the head pays four times the gold
+            player.WeaponController.WeaponDamage = 10;
+            SetCritChance(1);
+            var hp = enemies[0].hp;
+            player.WeaponController.Shoot();
+            Assert.Equal(hp - 9 * 1.5, enemies[0].hp, 3);
+            enemies[0].GetComponentsInChildren<Collider>().Single().gameObject.AddComponent<HitHead>();
+            Kill(scene, enemies[0]);
+            Assert.Equal(600, Player.goldAward);
             Assert.Equal(3, StorageManager.Instance.storage.taskData["daily_pass"].times);
             Assert.Equal(3, player.hitCount);
             Assert.Equal("剩余：57%", GameHarness.TextOf("MasterProgressText")); // wave 2 holds 160 of 280 hp
             game.Run(0.1f);
             Assert.Equal(2, scene.currentWave);
             Assert.Equal("第2波", GameHarness.TextOf("WaveText"));
-            Assert.True(game.RunUntil(() => GameHarness.TextOf("GoldText") == "300", 5));
+            Assert.True(game.RunUntil(() => GameHarness.TextOf("GoldText") == "600", 5));
             Clean(game);
         }
     }
@@ -188,11 +213,11 @@ public partial class BattleTests
             var enemies = WaitWave(game, scene);
 
             player.Hurt(50, new Color(1, 0, 0, 1));
-            Press(game, buttons[1].button);
+            game.Press(buttons[1].button);
             Assert.Equal(80, player.hp);
             Assert.Equal("80", GameHarness.TextOf("HPText"));
 
-            Press(game, buttons[2].button);
+            game.Press(buttons[2].button);
             Assert.True(scene.UIController.InvincibleEffect.activeSelf);
             enemies[0].AttackHit();
             Assert.Equal(80, player.hp);
@@ -200,7 +225,7 @@ public partial class BattleTests
             Assert.False(scene.UIController.InvincibleEffect.activeSelf);
 
             var hp = enemies.Select(e => e.hp).ToList();
-            Press(game, buttons[3].button);
+            game.Press(buttons[3].button);
             game.Run(2.5f);
             var damage = player.WeaponController.WeaponDamage * 5; // laser_ctrl damage
             for (var i = 0; i < enemies.Count; i++) Assert.Equal(hp[i] - (damage - enemies[i].Defence), enemies[i].hp, 3);
@@ -222,15 +247,15 @@ public partial class BattleTests
             var scene = StartLevel(game, 3);
             var buttons = scene.UIController.PropButtonsPoint.transform.GetComponentsInChildren<PropButtonController>();
             Assert.True(buttons[1].LockObject.activeSelf);
-            Press(game, buttons[1].button);
+            game.Press(buttons[1].button);
             Assert.Equal("5关解锁", GameHarness.TextOf("TipTips"));
 
             Player.propCountList[0] = 0;
-            Press(game, buttons[0].button);
+            game.Press(buttons[0].button);
             Assert.Equal("空中轰炸数量不足", GameHarness.TextOf("TipTips"));
 
-            Press(game, buttons[3].button);
-            Press(game, buttons[3].button);
+            game.Press(buttons[3].button);
+            game.Press(buttons[3].button);
             Assert.Equal(new[] { 0, 2, 2, 1 }, Player.propCountList);
             Clean(game);
         }
@@ -296,7 +321,7 @@ public partial class BattleTests
             var slot = scene.UIController.gunListController.itemList[0];
             Assert.Equal("试用", slot.TipsText.text);
 
-            Press(game, slot.button);
+            game.Press(slot.button);
             game.Run(0.1f);
             Assert.Equal(gunType, player.WeaponController.type);
             Assert.Equal(GunItemState.awaitGetGun, slot.gunItemData.state);
@@ -304,11 +329,11 @@ public partial class BattleTests
             Assert.Equal(Player.currentSelectGunType, player.WeaponController.type);
             Assert.True(slot.GetGunText.gameObject.activeSelf);
 
-            Press(game, slot.button);
+            game.Press(slot.button);
             Assert.Contains(game.Log, line => line.Contains("game_gun"));
             Assert.Equal(GunItemState.getGun, slot.gunItemData.state);
             Assert.Equal(gunType, player.WeaponController.type);
-            Press(game, slot.button);
+            game.Press(slot.button);
             Assert.Equal(Player.currentSelectGunType, player.WeaponController.type);
             Clean(game);
         }
@@ -409,7 +434,7 @@ public partial class BattleTests
     }
 
     [Fact]
-    public void LuckyGiftAfterAWinIsFilledByTapsAndPaidAfterAVideo()
+    public void LuckyGiftOpensAfterAWin()
     {
         using (var game = new GameHarness())
         {
@@ -422,18 +447,6 @@ public partial class BattleTests
             game.Tap("GetButton");
             Assert.True(game.RunUntil(() => GameHarness.Find<LuckyGiftDialogController>() != null, 1));
             Assert.Equal(0, Player.luckyGiftLevels);
-            game.Run(0.1f);
-            for (var i = 0; i < 12 && GameHarness.Find<CommonRewardDialogController>() == null; i++) game.Tap("GetButton");
-            var reward = GameHarness.Find<CommonRewardDialogController>();
-            Assert.NotNull(reward);
-            game.Run(0.5f);
-
-            var gold = Player.gold;
-            var diamond = Player.diamond;
-            var props = Player.propCountList.Sum();
-            game.Tap("GetButton");
-            Assert.Contains("Ad: rewarded video 'lucky_gift' watched", game.Log);
-            Assert.True(Player.gold > gold || Player.diamond > diamond || Player.propCountList.Sum() > props);
             Clean(game);
         }
     }

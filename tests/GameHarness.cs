@@ -36,12 +36,19 @@ public sealed class GameHarness : IDisposable
     public MainSceneController Boot()
     {
         Engine.LoadScene("Boot");
-        Assert.True(RunUntil(() => Home != null && Started(Home), 60), "home screen never opened:\n" + string.Join("\n", Log.TakeLast(30)));
+        MainSceneController home = null;
+        Assert.True(RunUntil(() => (home = Find<MainSceneController>()) != null && Started(home), 60), "home screen never opened:\n" + string.Join("\n", Log.TakeLast(30)));
         Run(0.5f);
-        return Home;
+        return home;
     }
 
-    public MainSceneController Home => Find<MainSceneController>();
+    /// <summary>The home screen, with the earnings thread stopped unless the job needs it (it adds gold in real time).</summary>
+    public MainSceneController Home(bool earnings = false)
+    {
+        var home = Boot();
+        if (!earnings) EarningsManager.Instance.StopEaring();
+        return home;
+    }
 
     public void Run(float seconds, float dt = 0.05f)
     {
@@ -75,6 +82,14 @@ public sealed class GameHarness : IDisposable
     public void Tap(string name)
     {
         Assert.True(Engine.Tap(name), "no active button " + name);
+        Engine.Step(0.05f);
+    }
+
+    /// <summary>Presses a button found by reference (a row of a list, a slot), as a tap would.</summary>
+    public void Press(UnityEngine.UI.Button button)
+    {
+        Assert.True(button.isActiveAndEnabled && button.interactable, button.name + " is not active");
+        button.onClick.Invoke();
         Engine.Step(0.05f);
     }
 

@@ -16,14 +16,6 @@ public class HomeBoardTests
     private static Storage Save => StorageManager.Instance.storage;
     private static string Tip => GameHarness.TextOf("TipTips");
 
-    /// <summary>The home screen with the earnings thread stopped, so gold moves only by the job under test.</summary>
-    private static MainSceneController Home(GameHarness game)
-    {
-        var home = game.Boot();
-        EarningsManager.Instance.StopEaring();
-        return home;
-    }
-
     /// <summary>
     /// A drag as the EventSystem and the 2D triggers carry it: the drag begins on a slot, its
     /// clone enters the target's collider, the drag ends (CloneGunController.StopMove).
@@ -53,7 +45,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             foreach (var button in new[] { "GetButton", "VideoGetButton" })
             {
                 // Back after three hours: the offer is capped at offline_max_time (7200 s).
@@ -83,7 +75,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             var gold = Player.gold;
             var price = home.fastBuyButtonController.Price;
 
@@ -104,7 +96,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             Player.gold = 50;
             game.Tap("fastBuyButtonController");
             Assert.Equal("现金不足！", Tip);
@@ -132,7 +124,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             Player.gunLevel = 7;
             home.InitFastBuyButton();
             for (var i = 0; i < 5; i++) game.Tap("fastBuyButtonController");
@@ -164,7 +156,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             game.Tap("fastBuyButtonController");
             Merge(game, home.PointList[1], home.PointList[0]);
 
@@ -185,7 +177,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             var gold = Player.gold;
             Drag(game, home.PointList[0], home.SellArea);
             Assert.Equal("只有一个不能出售！！", Tip);
@@ -206,7 +198,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             game.Tap("fastBuyButtonController");
             Drag(game, home.PointList[1], home.PointList[5]);
             Assert.Equal(new[] { 1, -1, -1, -1, -1, 1 }, Levels.Take(6));
@@ -224,7 +216,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             game.Tap("fastBuyButtonController");
             home.PointList[1].InitItem(5);
             var gold = Player.gold;
@@ -243,7 +235,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             Player.gunLevel = 3;
             game.Tap("EquipButton");
             game.Tap("UseButton");
@@ -266,7 +258,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             var reward = ConfigManager.Instance.shopInfo.diamondReward;
             game.Tap("fastBuyButtonController");
             Merge(game, home.PointList[1], home.PointList[0]);
@@ -295,7 +287,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             for (var i = 0; i < 3; i++) game.Tap("fastBuyButtonController");
             Merge(game, home.PointList[1], home.PointList[0]);
             game.Tap("GetButton1");
@@ -327,7 +319,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             game.Tap("fastBuyButtonController");
             game.Tap("AutoCompoundButton");
             game.Tap("FreeGetButton");
@@ -353,7 +345,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             Assert.Equal("+0%", GameHarness.TextOf("EaringRateText"));
             var earnings = EarningsManager.Instance.GetAllEarnings();
             Player.diamond = 100;
@@ -380,7 +372,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             game.Tap("SpeedUpButton");
             game.Tap("GetDiamondButton");
             Assert.Equal("E币不足！！", Tip);
@@ -394,7 +386,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             Player.gunLevel = 3;
             game.Run(10.1f);
             Assert.Equal(0, Save.gunDataList[1].level);
@@ -411,7 +403,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             Player.gunLevel = 7;
             game.Run(180.5f, 0.5f);
             Assert.Equal((0, 1), (Levels[1], Save.gunDataList[1].boxType));
@@ -455,7 +447,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             TutorialStepManager.Instance.tutorialStep = GameType.TutorialStep.buyGun; // as leaving the first level sets it
             for (var i = 0; i < 3; i++) game.Tap("fastBuyButtonController");
             Assert.Equal(GameType.TutorialStep.compoundGun, TutorialStepManager.Instance.tutorialStep);

@@ -11,24 +11,9 @@ public class ShopDailyTests
     private static PlayerInfoManager Player => PlayerInfoManager.Instance;
     private static string Tip => GameHarness.TextOf("TipTips");
 
-    /// <summary>The home screen, with the earnings thread stopped unless the job needs it (it adds gold in real time).</summary>
-    private static MainSceneController Home(GameHarness game, bool earnings = false)
-    {
-        var home = game.Boot();
-        if (!earnings) EarningsManager.Instance.StopEaring();
-        return home;
-    }
-
     /// <summary>The n-th live T, oldest first: the n-th row of a list.</summary>
     private static T Row<T>(int n) where T : Component =>
         Engine.Objects.Select(o => o.GetComponentStrict(typeof(T))).OfType<T>().ElementAt(n);
-
-    private static void Press(Button button)
-    {
-        Assert.True(button.isActiveAndEnabled && button.interactable, button.name + " is not active");
-        button.onClick.Invoke();
-        Engine.Step(0.05f);
-    }
 
     private static int Guns(int level) => Player.gunDataList.Count(g => g.level == level);
 
@@ -42,14 +27,14 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             Player.gunLevel = 8;
             game.Tap("ShopButton");
             var gold = Player.gold;
             var bought = Player.goldBuyCount[0];
             var row = Row<ShopItemController>(0);
             var price = row.Price;
-            Press(row.BuyButton);
+            game.Press(row.BuyButton);
             Assert.Equal(gold - price, Player.gold, 3);
             Assert.Equal(2, Guns(1));
             Assert.Equal(bought + 1, Player.goldBuyCount[0]);
@@ -60,7 +45,7 @@ public class ShopDailyTests
             var diamonds = Player.diamond;
             bought = Player.diamondBuyCount[4];
             var cost = (int)row.Price;
-            Press(row.BuyButton);
+            game.Press(row.BuyButton);
             Assert.Equal(diamonds - cost, Player.diamond);
             Assert.Equal(1, Guns(5));
             Assert.Equal(bought + 1, Player.diamondBuyCount[4]);
@@ -74,23 +59,23 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             Player.gunLevel = 8;
             Player.eLuckyGiftTimes = 0;
             game.Tap("ShopButton");
             Player.gold = 50;
-            Press(Row<ShopItemController>(0).BuyButton);
+            game.Press(Row<ShopItemController>(0).BuyButton);
             Assert.Equal("现金不足！", Tip);
             Player.diamond = 5;
-            Press(Row<ShopItemController>(4).BuyButton);
+            game.Press(Row<ShopItemController>(4).BuyButton);
             Assert.Equal("E币不足！", Tip);
-            Press(Row<ShopItemController>(6).BuyButton);
+            game.Press(Row<ShopItemController>(6).BuyButton);
             Assert.Equal("通过合成9级的枪解锁金币购买！", Tip);
             Assert.Equal(1, Player.gunDataList.Count(g => g.level > 0));
 
             Player.gold = 1000;
             FillBoard(home);
-            Press(Row<ShopItemController>(0).BuyButton);
+            game.Press(Row<ShopItemController>(0).BuyButton);
             Assert.Equal("请预留空位！", Tip);
             Assert.Equal(1000, Player.gold);
 
@@ -99,7 +84,7 @@ public class ShopDailyTests
             game.Tap("CloseButton");
             game.Run(0.5f);
             game.Tap("ShopButton");
-            Press(Row<ShopItemController>(2).FreeGetButton);
+            game.Press(Row<ShopItemController>(2).FreeGetButton);
             Assert.Equal("空位已满，请先合成或回收枪械", Tip);
             Assert.DoesNotContain(game.Log, l => l.Contains("'gun_free'"));
             Assert.True(EarningsManager.Instance.canFreeGet);
@@ -111,12 +96,12 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             Player.gunLevel = 8;
             EarningsManager.Instance.canFreeGet = true; // what the earnings thread sets every free_times seconds
             RedPointManager.Instance.shopRedPoint = true;
             game.Tap("ShopButton");
-            Press(Row<ShopItemController>(2).FreeGetButton);
+            game.Press(Row<ShopItemController>(2).FreeGetButton);
             Assert.Contains("Ad: rewarded video 'gun_free' watched", game.Log);
             Assert.Equal(1, Guns(3));
             Assert.False(EarningsManager.Instance.canFreeGet);
@@ -132,7 +117,7 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             // what the earnings thread does every airbox_time seconds
             AirDropManager.Instance.GetAirDropBox();
             AirDropManager.Instance.DistributedEvent();
@@ -159,7 +144,7 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             AirDropManager.Instance.GetAirDropBox();
             AirDropManager.Instance.DistributedEvent();
             game.Tap("AirDropButton");
@@ -179,13 +164,13 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             Player.AddGateLevel();
             Player.AddGateLevel();
             game.Tap("PropShopButton");
             Assert.True(GameHarness.Find<ShopController>().PropList.activeSelf);
             var row = Row<PropItemController>(0);
-            Press(row.BuyButton);
+            game.Press(row.BuyButton);
             Assert.Equal(50 - ConfigManager.Instance.GetPropInfomationConfig(0).Price, Player.diamond);
             Assert.Equal(3, Player.propCountList[0]);
             Assert.Equal("已拥有:<color=#FF7A07>3</color>", row.OwnText.text);
@@ -198,9 +183,9 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             game.Tap("PropShopButton");
-            Press(Row<PropItemController>(0).BuyButton);
+            game.Press(Row<PropItemController>(0).BuyButton);
             Assert.Equal("未解锁", Tip);
             game.Tap("CloseButton");
             game.Run(0.5f);
@@ -209,7 +194,7 @@ public class ShopDailyTests
             Player.diamond = 5;
             Player.eLuckyGiftTimes = 0;
             game.Tap("PropShopButton");
-            Press(Row<PropItemController>(0).BuyButton);
+            game.Press(Row<PropItemController>(0).BuyButton);
             Assert.Equal("E币不足！", Tip);
             Assert.Equal(2, Player.propCountList[0]);
             Assert.Equal(5, Player.diamond);
@@ -225,11 +210,11 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             Player.gold = 2000000;
             game.Tap("ShopButton");
             var earnings = EarningsManager.Instance.GetAllEarnings();
-            Press(Privilege("增益特权--等级1").BuyButton);
+            game.Press(Privilege("增益特权--等级1").BuyButton);
             Assert.Equal(1000000, Player.gold, 3);
             Assert.Equal(1, PrivilegeManager.Instance.GainLevel);
             Assert.True(EarningsManager.Instance.GetAllEarnings() > earnings);
@@ -237,7 +222,7 @@ public class ShopDailyTests
             Assert.True(Privilege("增益特权--等级2").BuyButton.gameObject.activeSelf);
 
             var price = Row<ShopItemController>(0).Price;
-            Press(Privilege("打折特权--等级1").BuyButton);
+            game.Press(Privilege("打折特权--等级1").BuyButton);
             Assert.Equal(0, Player.gold, 3);
             Assert.Equal(1, PrivilegeManager.Instance.DepreciateLevel);
             Assert.Equal(price * 0.95, Row<ShopItemController>(0).Price, 3);
@@ -251,15 +236,15 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             Player.gold = 1000000;
             game.Tap("ShopButton");
-            Press(Privilege("增益特权--等级1").BuyButton);
-            Press(Privilege("增益特权--等级1").OverGetButton);
+            game.Press(Privilege("增益特权--等级1").BuyButton);
+            game.Press(Privilege("增益特权--等级1").OverGetButton);
             Assert.Equal("已购买该特权", Tip);
-            Press(Privilege("增益特权--等级2").BuyButton);
+            game.Press(Privilege("增益特权--等级2").BuyButton);
             Assert.Equal("现金不足", Tip);
-            Press(Privilege("增益特权--等级3").CantGetButton);
+            game.Press(Privilege("增益特权--等级3").CantGetButton);
             Assert.Equal("未解锁该等级特权", Tip);
             Assert.Equal(1, PrivilegeManager.Instance.GainLevel);
             Assert.Equal(0, Player.gold, 3);
@@ -271,12 +256,12 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             Player.gunLevel = 8;
             Player.diamond = 0;
             var times = Player.eLuckyGiftTimes;
             game.Tap("ShopButton");
-            Press(Row<ShopItemController>(4).BuyButton);
+            game.Press(Row<ShopItemController>(4).BuyButton);
             var gift = GameHarness.Find<LuckyGiftDialogController>();
             Assert.NotNull(gift);
             Assert.Equal(times - 1, Player.eLuckyGiftTimes);
@@ -284,7 +269,7 @@ public class ShopDailyTests
             for (var i = 0; i < 12 && GameHarness.Find<CommonRewardDialogController>() == null; i++) game.Tap("GetButton");
             var reward = GameHarness.Find<CommonRewardDialogController>();
             Assert.NotNull(reward);
-            Press(gift.GetButton); // the bar is full: no second reward
+            game.Press(gift.GetButton); // the bar is full: no second reward
             Assert.Same(reward, GameHarness.Find<CommonRewardDialogController>());
 
             game.Tap("GetButton");
@@ -299,11 +284,11 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             game.Tap("GoldPropsButton");
             var offer = GoldPropsManager.Instance.goldPropsList[0];
             var gold = Player.gold;
-            Press(Row<GoldPropsItemController>(0).BuyButton);
+            game.Press(Row<GoldPropsItemController>(0).BuyButton);
             Assert.Equal(50 - offer.cost, Player.diamond);
             Assert.Equal(gold + offer.award, Player.gold, 3);
             Assert.Equal(3600 * EarningsManager.Instance.GetAllEarnings(), offer.award, 3);
@@ -317,11 +302,11 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game, earnings: true);
+            game.Home(earnings: true);
             game.Tap("GoldPropsButton");
             game.Tap("InvestmentButton");
             var row = Row<InvestemtItemController>(0);
-            Press(row.BuyButton);
+            game.Press(row.BuyButton);
             var data = GoldPropsManager.Instance.investmentData["invest_1"];
             Assert.Equal(30, Player.diamond);
             Assert.Equal(InvestmentState.WaitGet, data.state);
@@ -330,7 +315,7 @@ public class ShopDailyTests
             data.time = 1; // the hour has run
             Assert.True(game.WaitReal(() => row.GetButton.gameObject.activeSelf, 15));
             Assert.Equal(InvestmentState.CanGet, data.state);
-            Press(row.GetButton);
+            game.Press(row.GetButton);
             Assert.Contains("Ad: rewarded video 'investment_double' watched", game.Log);
             Assert.Equal(90, Player.diamond);
             Assert.Equal(InvestmentState.CanInvestment, data.state);
@@ -343,15 +328,15 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             game.Tap("GoldPropsButton");
             var dialog = GameHarness.Find<GoldPropsDialogController>();
             Player.diamond = 10;
-            Press(Row<GoldPropsItemController>(0).BuyButton);
+            game.Press(Row<GoldPropsItemController>(0).BuyButton);
             Assert.Equal("兑换失败，E币不足", Tip);
             Assert.True(dialog.InvestmentList.activeSelf);
             Assert.False(dialog.ChangeList.activeSelf);
-            Press(Row<InvestemtItemController>(0).BuyButton);
+            game.Press(Row<InvestemtItemController>(0).BuyButton);
             Assert.Equal("E币不足！", Tip);
             Assert.Equal(10, Player.diamond);
             Assert.Equal(InvestmentState.CanInvestment, GoldPropsManager.Instance.investmentData["invest_1"].state);
@@ -363,7 +348,7 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             game.Tap("SignInButton");
             game.Tap("DoubleGetButton");
             Assert.Contains("Ad: rewarded video 'sign' watched", game.Log);
@@ -379,7 +364,7 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             game.Tap("SignInButton");
             game.Run(GameConst.Instance.NormalGetButtonDelay + 0.1f);
             game.Tap("GetButton");
@@ -402,7 +387,7 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             for (var i = 0; i < 3; i++)
             {
                 game.Tap("DialButton");
@@ -418,7 +403,7 @@ public class ShopDailyTests
             var row = Row<TaskItemController>(2);
             Assert.Equal("3/3", row.ProgressTex.text);
             var diamonds = Player.diamond;
-            Press(row.CanFreeGetButton);
+            game.Press(row.CanFreeGetButton);
             Assert.Equal(diamonds + task.prizeNum, Player.diamond);
             Assert.Equal(-1, task.times);
             Assert.True(row.OverGetButton.gameObject.activeSelf);
@@ -431,13 +416,13 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             TaskManager.Instance.TaskData["daily_pass"].times = -1; // claimed earlier today
             game.Tap("TaskButton");
             game.Run(0.1f);
-            Press(Row<TaskItemController>(0).GetButton);
+            game.Press(Row<TaskItemController>(0).GetButton);
             Assert.Equal("任务尚未完成", Tip);
-            Press(Row<TaskItemController>(1).OverGetButton);
+            game.Press(Row<TaskItemController>(1).OverGetButton);
             Assert.Equal("任务奖励已领取，明天再来", Tip);
             Assert.Equal(50, Player.diamond);
         }
@@ -448,7 +433,7 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             var gold = Player.gold;
             var guns = Player.gunDataList.Count(g => g.level > 0);
             game.Tap("DialButton");
@@ -471,7 +456,7 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             DialManager.Instance.dialCount = 0;
             game.Tap("DialButton");
             var dial = GameHarness.Find<DialDialogController>();
@@ -487,7 +472,7 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            var home = Home(game);
+            var home = game.Home();
             Player.gunLevel = 5; // reached by merging
             home.UpdatePhaseGiftButtonShow();
             var gold = Player.gold;
@@ -508,7 +493,7 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             game.Tap("RankButton");
             Assert.Equal(100, Engine.Objects.Count(o => o.GetComponentStrict(typeof(RankItemController)) != null));
             Assert.Equal("未挑战", GameHarness.TextOf("PlayerRankText"));
@@ -527,7 +512,7 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             var name = RankManager.Instance.myData.Name;
             Player.diamond = 9;
             game.Tap("RankButton");
@@ -545,7 +530,7 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             game.Tap("SettingButton");
             Assert.Equal(ConfigManager.Instance.Uid, GameHarness.TextOf("UIDText"));
             game.Tap("MusicBtn");
@@ -569,7 +554,7 @@ public class ShopDailyTests
         {
             File.WriteAllText(Path.Combine(game.SaveFolder, "server.json"),
                 "{\"update\":{\"force_update\":0,\"download_url\":\"https://game.example/2.apk\",\"description\":[{\"title\":\"2.0\",\"desc\":[\"新地图\"]}]}}");
-            Home(game);
+            game.Home();
             game.Tap("SettingButton");
             game.Tap("UpdateBtn");
             Assert.NotNull(GameHarness.Find<NoticeViewController>("NoticeDialog(Clone)"));
@@ -585,7 +570,7 @@ public class ShopDailyTests
     {
         using (var game = new GameHarness())
         {
-            Home(game);
+            game.Home();
             Player.preLevel = Player.gateLevel; // set when the level starts
             Player.AddGateLevel();
             Player.AddGateLevel();
@@ -606,7 +591,7 @@ public class ShopDailyTests
         using (var game = new GameHarness())
         {
             File.WriteAllText(Path.Combine(game.SaveFolder, "server.json"), "{\"audit_status\":1}");
-            Home(game);
+            game.Home();
             game.Run(0.5f);
             Assert.Contains("WebView: LoadURL https://static.example/game-static/g23/web/index.html", game.Log);
             game.Tap("OpinionButton");

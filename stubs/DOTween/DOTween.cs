@@ -48,10 +48,8 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InBack, OutBack, InOutBack }
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+    public enum Ease { InBack }
+    public enum LoopType { Restart, Yoyo }
     public interface IDOTweenInit { }
 
     public abstract class Tween
@@ -177,20 +175,20 @@ namespace DG.Tweening
 
         private sealed class Init_ : IDOTweenInit { }
 
-        public static IDOTweenInit Init(bool? recycleAllByDefault = null, bool? useSafeMode = null, LogBehaviour? logBehaviour = null) => new Init_();
+        public static IDOTweenInit Init() => new Init_();
 
         public static Sequence Sequence() => new Sequence();
 
         public static TweenerCore<float, float, FloatOptions> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
             new TweenerCore<float, float, FloatOptions>(() => getter(), v => setter(v), endValue, duration, Lerp);
 
-        public static int Kill(object targetOrId, bool complete = false)
+        public static int Kill(object targetOrId)
         {
             var n = 0;
             foreach (var t in active.ToArray())
                 if (!t.killed && Equals(t.target, targetOrId))
                 {
-                    t.Kill(complete);
+                    t.Kill();
                     n++;
                 }
             return n;
@@ -237,19 +235,14 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        public static void Kill(this Tween t, bool complete = false)
+        public static void Kill(this Tween t)
         {
-            if (t == null || t.killed) return;
-            if (complete && !t.completed) t.Goto(t.FullDuration);
-            t.killed = true;
+            if (t != null) t.killed = true;
         }
 
-        public static void Restart(this Tween t, bool includeDelay = true, float changeDelayTo = -1)
+        public static void Restart(this Tween t)
         {
-            if (t == null || t.killed) return;
-            if (changeDelayTo >= 0) t.delay = changeDelayTo;
-            t.Rewind();
-            if (!includeDelay) t.elapsed = t.delay;
+            if (t != null && !t.killed) t.Rewind();
         }
     }
 
@@ -314,18 +307,18 @@ namespace DG.Tweening
         private static TweenerCore<Vector3, Vector3, VectorOptions> Vector(Transform target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration) =>
             DOTween.Targeted(new TweenerCore<Vector3, Vector3, VectorOptions>(get, set, end, duration, DOTween.Lerp), target);
 
-        public static TweenerCore<Vector3, Vector3, VectorOptions> DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
+        public static TweenerCore<Vector3, Vector3, VectorOptions> DOMove(this Transform target, Vector3 endValue, float duration) =>
             Vector(target, () => target.position, v => target.position = v, endValue, duration);
 
-        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
+        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
             Vector(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
 
-        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
+        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveX(this Transform target, float endValue, float duration) =>
             DOTween.Targeted(new TweenerCore<Vector3, Vector3, VectorOptions>(() => target.localPosition,
                 v => target.localPosition = new Vector3(v.x, target.localPosition.y, target.localPosition.z),
                 new Vector3(endValue, 0, 0), duration, DOTween.Lerp), target);
 
-        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
+        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveY(this Transform target, float endValue, float duration) =>
             DOTween.Targeted(new TweenerCore<Vector3, Vector3, VectorOptions>(() => target.localPosition,
                 v => target.localPosition = new Vector3(target.localPosition.x, v.y, target.localPosition.z),
                 new Vector3(0, endValue, 0), duration, DOTween.Lerp), target);
@@ -336,7 +329,7 @@ namespace DG.Tweening
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOScale(this Transform target, float endValue, float duration) =>
             target.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
-        public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
+        public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DORotate(this Transform target, Vector3 endValue, float duration) =>
             DOTween.Targeted(new TweenerCore<Quaternion, Vector3, QuaternionOptions>(() => target.eulerAngles,
                 v => target.eulerAngles = v, endValue, duration, DOTween.Lerp), target);
 
@@ -344,7 +337,7 @@ namespace DG.Tweening
             DOTween.Targeted(new TweenerCore<float, float, FloatOptions>(() => target.GetFloat(property),
                 v => target.SetFloat(property, v), endValue, duration, DOTween.Lerp), target);
 
-        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
+        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target);
     }
 
     public static class DOTweenModuleUI

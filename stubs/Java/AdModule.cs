@@ -32,30 +32,22 @@ namespace com.garvemex.gsdk.ad
 
         public void prepareAllVideoAd() => Debug.Log("Ad: videos prepared");
 
-        public void showSplashAd(string loc, AndroidJavaProxy listener)
-        {
-            Debug.Log($"Ad: splash '{loc}' shown");
-            var ad = new AdInfo(loc);
-            listener.Invoke("onAdShow", new object[] { ad });
-            listener.Invoke("onAdClose", new object[] { ad });
-        }
+        public void showSplashAd(string loc, AndroidJavaProxy listener) => Show($"splash '{loc}' shown", loc, listener);
 
-        public void showFullscreenVideo(string loc, AndroidJavaProxy listener)
-        {
-            Debug.Log($"Ad: fullscreen video '{loc}' shown");
-            var ad = new AdInfo(loc);
-            listener.Invoke("onAdShow", new object[] { ad });
-            listener.Invoke("onAdComplete", new object[] { ad });
-            listener.Invoke("onAdClose", new object[] { ad });
-        }
+        public void showFullscreenVideo(string loc, AndroidJavaProxy listener) =>
+            Show($"fullscreen video '{loc}' shown", loc, listener, "onAdComplete");
 
-        public void showRewardVideo(string loc, AndroidJavaProxy listener)
+        public void showRewardVideo(string loc, AndroidJavaProxy listener) =>
+            Show($"rewarded video '{loc}' watched", loc, listener, "onAdVerify", "onAdComplete");
+
+        /// <summary>The ad shows, runs its callbacks in order and closes.</summary>
+        private static void Show(string what, string loc, AndroidJavaProxy listener, params string[] callbacks)
         {
-            Debug.Log($"Ad: rewarded video '{loc}' watched");
+            Debug.Log("Ad: " + what);
             var ad = new AdInfo(loc);
             listener.Invoke("onAdShow", new object[] { ad });
-            listener.Invoke("onAdVerify", new object[] { ad, true });
-            listener.Invoke("onAdComplete", new object[] { ad });
+            foreach (var callback in callbacks)
+                listener.Invoke(callback, callback == "onAdVerify" ? new object[] { ad, true } : new object[] { ad });
             listener.Invoke("onAdClose", new object[] { ad });
         }
 

@@ -43,9 +43,7 @@ namespace UnityEngine
 
     public class AndroidJavaProxy
     {
-        public readonly string javaInterface;
-
-        public AndroidJavaProxy(string javaInterface) => this.javaInterface = javaInterface;
+        public AndroidJavaProxy(string javaInterface) { }
 
         /// <summary>What the Java side calls: the C# method of that name, Java objects wrapped.</summary>
         public virtual AndroidJavaObject Invoke(string methodName, object[] args)

@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine's services: Time, Input, Screen, Application, PlayerPrefs, Debug,
 // SystemInfo, Resources, yield instructions, attributes, and the components and assets that the
 // game touches. What a renderer, sound card, physics engine or animation asset would give is
-// nothing: raycasts hit nothing, sounds are silent, Animator only records what it is told.
+// nothing: sounds are silent, Animator only records what it is told, and a raycast hits only the
+// colliders that are there (the blank prefabs carry none), each reaching half a unit around its
+// object's position.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,7 +16,6 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
@@ -23,14 +24,13 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
         }
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0;
+            time = deltaTime = unscaledDeltaTime = 0;
             timeScale = 1;
             frameCount = 0;
         }
@@ -80,8 +80,6 @@ namespace UnityEngine
         }
 
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-
-        public static void Quit() => Debug.Log("Application.Quit");
     }
 
     public static class PlayerPrefs
@@ -287,13 +285,12 @@ namespace UnityEngine
     {
         internal readonly List<string> played = new List<string>();
         internal readonly HashSet<string> triggers = new HashSet<string>();
-        internal readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public void Play(string stateName) => played.Add(stateName);
         public void Play(string stateName, int layer) => played.Add(stateName);
         public void SetTrigger(string name) => triggers.Add(name);
         public void ResetTrigger(string name) => triggers.Remove(name);
-        public void SetFloat(string name, float value) => floats[name] = value;
+        public void SetFloat(string name, float value) { }
     }
 
     public class AudioSource : Behaviour
@@ -340,7 +337,10 @@ namespace UnityEngine
         public float alpha { get; set; } = 1;
     }
 
-    public class Collider : Component { }
+    public class Collider : Component
+    {
+        internal const float Reach = 0.5f;
+    }
 
     public class Collider2D : Behaviour { }
 
@@ -384,24 +384,49 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Collider collider => null;
-        public Vector3 point => Vector3.zero;
-        public Vector3 normal => Vector3.zero;
-        public Rigidbody rigidbody => null;
+        internal float distance;
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public Rigidbody rigidbody => collider ? collider.GetComponentInParent<Rigidbody>() : null;
     }
 
     public static class Physics
     {
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        // Unity's default: every layer but "Ignore Raycast".
+        private const int DefaultRaycastLayers = ~(1 << 2);
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) =>
+            Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
-            hitInfo = default;
-            return false;
+            var hits = RaycastAll(origin, direction, maxDistance, layerMask);
+            hitInfo = hits.Length > 0 ? hits[0] : default;
+            return hits.Length > 0;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) =>
-            Raycast(origin, direction, out hitInfo, maxDistance);
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => new RaycastHit[0];
+        /// <summary>
+        /// The active colliders on the layers of the mask whose object lies within their reach of
+        /// the ray, ahead of the origin and within maxDistance; nearest first.
+        /// </summary>
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
+        {
+            var ray = direction.normalized;
+            var hits = new List<RaycastHit>();
+            foreach (var go in Engine.Objects)
+            {
+                if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
+                var collider = (Collider)go.GetComponentStrict(typeof(Collider));
+                if (collider == null) continue;
+                var along = Vector3.Dot(go.transform.position - origin, ray);
+                var point = origin + ray * along;
+                if (along < 0 || along > maxDistance || Vector3.Distance(point, go.transform.position) > Collider.Reach) continue;
+                hits.Add(new RaycastHit { collider = collider, point = point, normal = -ray, distance = along });
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits.ToArray();
+        }
     }
 
     public static class LayerMask

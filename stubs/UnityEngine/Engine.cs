@@ -31,7 +31,6 @@ namespace StandIn
         private static string _pendingScene;
         private static List<GameObject> _building;
 
-        public static int MainThreadId { get; private set; }
         public static string ActiveSceneName { get; private set; }
         public static IReadOnlyList<GameObject> Objects => _objects;
 
@@ -78,7 +77,6 @@ namespace StandIn
             Input.Reset();
             if (persistentDataPath != null) Application.persistentDataPath = persistentDataPath;
             ResetHook?.Invoke();
-            MainThreadId = Thread.CurrentThread.ManagedThreadId;
             SynchronizationContext.SetSynchronizationContext(_context);
         }
 
@@ -504,9 +502,6 @@ namespace StandIn
             _invokes.Add(new InvokeEntry { behaviour = b, method = method, time = Time.time + time, repeat = repeat });
         }
 
-        internal static void CancelInvoke(MonoBehaviour b, string method) =>
-            _invokes.RemoveAll(i => i.behaviour == b && (method == null || i.method == method));
-
         private static void RunInvokes()
         {
             foreach (var entry in _invokes.ToArray())
@@ -836,26 +831,6 @@ namespace StandIn
                 new ConcurrentQueue<(SendOrPostCallback, object)>();
 
             public override void Post(SendOrPostCallback d, object state) => _queue.Enqueue((d, state));
-
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                if (Thread.CurrentThread.ManagedThreadId == MainThreadId)
-                {
-                    d(state);
-                    return;
-                }
-                using (var done = new ManualResetEventSlim())
-                {
-                    Post(s =>
-                    {
-                        try { d(s); }
-                        finally { done.Set(); }
-                    }, state);
-                    done.Wait();
-                }
-            }
-
-            public override SynchronizationContext CreateCopy() => this;
 
             public void Clear()
             {

@@ -199,7 +199,6 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public Color(float r, float g, float b) : this(r, g, b, 1) { }
 
         public static Color clear => new Color(0, 0, 0, 0);
         internal static Color white => new Color(1, 1, 1, 1);
@@ -244,12 +243,16 @@ namespace UnityEngine
     public static class Mathf
     {
         internal const float Deg2Rad = (float)(Math.PI / 180);
+        public const float Rad2Deg = (float)(180 / Math.PI);
 
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+        public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         internal static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
 
         public static float LerpAngle(float a, float b, float t)

@@ -263,12 +263,6 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value.x, value.y, value.z);
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => _localRotation.eulerAngles;
-            set => _localRotation = Quaternion.Euler(value.x, value.y, value.z);
-        }
-
         internal Vector3 TransformPoint(Vector3 p) => rotation * Vector3.Scale(lossyScale, p) + position;
 
         internal Vector3 InverseTransformPoint(Vector3 p)
@@ -347,7 +341,5 @@ namespace UnityEngine
         public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.Invoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
     }
 }

@@ -1,9 +1,8 @@
 // Stand-in for UnityEngine.SceneManagement and UnityEngine.Networking: scenes come from the
-// factories the host registers (StandIn.Engine.RegisterScene); web requests read a file path or
-// an http(s) URL and complete on a later frame.
+// factories the host registers (StandIn.Engine.RegisterScene); web requests read a file path (the
+// game asks only for its StreamingAssets configs) and complete on a later frame.
 using System;
 using System.IO;
-using System.Net.Http;
 using System.Threading.Tasks;
 using StandIn;
 
@@ -66,10 +65,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var task = url.StartsWith("http", StringComparison.OrdinalIgnoreCase)
-                ? new HttpClient().GetStringAsync(url)
-                : Task.Run(() => File.ReadAllText(url.StartsWith("file://") ? new Uri(url).LocalPath : url));
-            return new UnityWebRequestAsyncOperation(this, task);
+            return new UnityWebRequestAsyncOperation(this, Task.Run(() => File.ReadAllText(url)));
         }
     }
 }
