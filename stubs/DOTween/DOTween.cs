@@ -223,8 +223,6 @@ namespace DG.Tweening
         }
 
         internal static float Lerp(float a, float b, float t) => a + (b - a) * t;
-        internal static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
-        internal static Color Lerp(Color a, Color b, float t) => new Color(Lerp(a.r, b.r, t), Lerp(a.g, b.g, t), Lerp(a.b, b.b, t), Lerp(a.a, b.a, t));
 
         internal static T Targeted<T>(T tween, object target) where T : Tween
         {
@@ -305,7 +303,7 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         private static TweenerCore<Vector3, Vector3, VectorOptions> Vector(Transform target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration) =>
-            DOTween.Targeted(new TweenerCore<Vector3, Vector3, VectorOptions>(get, set, end, duration, DOTween.Lerp), target);
+            DOTween.Targeted(new TweenerCore<Vector3, Vector3, VectorOptions>(get, set, end, duration, Vector3.Lerp), target);
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOMove(this Transform target, Vector3 endValue, float duration) =>
             Vector(target, () => target.position, v => target.position = v, endValue, duration);
@@ -316,12 +314,12 @@ namespace DG.Tweening
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveX(this Transform target, float endValue, float duration) =>
             DOTween.Targeted(new TweenerCore<Vector3, Vector3, VectorOptions>(() => target.localPosition,
                 v => target.localPosition = new Vector3(v.x, target.localPosition.y, target.localPosition.z),
-                new Vector3(endValue, 0, 0), duration, DOTween.Lerp), target);
+                new Vector3(endValue, 0, 0), duration, Vector3.Lerp), target);
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveY(this Transform target, float endValue, float duration) =>
             DOTween.Targeted(new TweenerCore<Vector3, Vector3, VectorOptions>(() => target.localPosition,
                 v => target.localPosition = new Vector3(target.localPosition.x, v.y, target.localPosition.z),
-                new Vector3(0, endValue, 0), duration, DOTween.Lerp), target);
+                new Vector3(0, endValue, 0), duration, Vector3.Lerp), target);
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOScale(this Transform target, Vector3 endValue, float duration) =>
             Vector(target, () => target.localScale, v => target.localScale = v, endValue, duration);
@@ -331,7 +329,7 @@ namespace DG.Tweening
 
         public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DORotate(this Transform target, Vector3 endValue, float duration) =>
             DOTween.Targeted(new TweenerCore<Quaternion, Vector3, QuaternionOptions>(() => target.eulerAngles,
-                v => target.eulerAngles = v, endValue, duration, DOTween.Lerp), target);
+                v => target.eulerAngles = v, endValue, duration, Vector3.Lerp), target);
 
         public static TweenerCore<float, float, FloatOptions> DOFloat(this Material target, float endValue, string property, float duration) =>
             DOTween.Targeted(new TweenerCore<float, float, FloatOptions>(() => target.GetFloat(property),
@@ -345,7 +343,7 @@ namespace DG.Tweening
         private static TweenerCore<Color, Color, ColorOptions> ColorTween(Graphic target, Color end, float duration, bool alphaOnly) =>
             DOTween.Targeted(new TweenerCore<Color, Color, ColorOptions>(() => target.color,
                 c => target.color = alphaOnly ? new Color(target.color.r, target.color.g, target.color.b, c.a) : c,
-                end, duration, DOTween.Lerp), target);
+                end, duration, Color.Lerp), target);
 
         public static TweenerCore<Color, Color, ColorOptions> DOColor(this Image target, Color endValue, float duration) => ColorTween(target, endValue, duration, false);
         public static TweenerCore<Color, Color, ColorOptions> DOColor(this Text target, Color endValue, float duration) => ColorTween(target, endValue, duration, false);
