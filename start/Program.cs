@@ -72,12 +72,6 @@ public static class Program
             home.SpeedUpButtonVisible = true;
             var prefabs = new GameObject("Prefabs");
             prefabs.SetActive(false);
-            GameObject Child(string name, Transform parent)
-            {
-                var go = new GameObject(name);
-                go.transform.SetParent(parent);
-                return go;
-            }
             Child("Sidebar", home.transform).AddComponent<SidebarController>();
             home.AboutWebView = Child("AboutWebView", home.transform);
             home.AboutWebView.SetActive(false);
@@ -102,14 +96,12 @@ public static class Program
             new GameObject("GameScene").AddComponent<GameSceneController>();
             // The trial-gun list's slots stay hidden until the list fills them.
             var ui = new GameObject("GameCanvas").AddComponent<GameSceneUIController>();
-            ui.gunListController = new GameObject("gunListController").AddComponent<ChoseGunListController>();
-            ui.gunListController.transform.SetParent(ui.transform);
+            ui.gunListController = Child("gunListController", ui.transform).AddComponent<ChoseGunListController>();
             ui.gunListController.itemList = new ChoseGunItemController[7];
             for (var i = 0; i < 7; i++)
             {
-                var slot = new GameObject("itemList" + i);
+                var slot = Child("itemList" + i, ui.gunListController.transform);
                 slot.SetActive(false);
-                slot.transform.SetParent(ui.gunListController.transform);
                 ui.gunListController.itemList[i] = slot.AddComponent<ChoseGunItemController>();
             }
         });
@@ -118,6 +110,13 @@ public static class Program
             new GameObject("EndlessScene").AddComponent<EndlessSceneController>();
             new GameObject("EndlessCanvas").AddComponent<EndlessSceneUIController>();
         });
+    }
+
+    private static GameObject Child(string name, Transform parent)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent);
+        return go;
     }
 
     /// <summary>Runs one typed line; true when the player quits.</summary>
