@@ -94,22 +94,26 @@ public static class Program
         Engine.RegisterScene("GameScene", () =>
         {
             new GameObject("GameScene").AddComponent<GameSceneController>();
-            // The trial-gun list's slots stay hidden until the list fills them.
-            var ui = new GameObject("GameCanvas").AddComponent<GameSceneUIController>();
-            ui.gunListController = Child("gunListController", ui.transform).AddComponent<ChoseGunListController>();
-            ui.gunListController.itemList = new ChoseGunItemController[7];
-            for (var i = 0; i < 7; i++)
-            {
-                var slot = Child("itemList" + i, ui.gunListController.transform);
-                slot.SetActive(false);
-                ui.gunListController.itemList[i] = slot.AddComponent<ChoseGunItemController>();
-            }
+            GunList(new GameObject("GameCanvas").AddComponent<GameSceneUIController>());
         });
         Engine.RegisterScene("EndlessScene", () =>
         {
             new GameObject("EndlessScene").AddComponent<EndlessSceneController>();
-            new GameObject("EndlessCanvas").AddComponent<EndlessSceneUIController>();
+            GunList(new GameObject("EndlessCanvas").AddComponent<EndlessSceneUIController>());
         });
+    }
+
+    /// <summary>The battle HUD's trial-gun list: its slots stay hidden until the list fills them.</summary>
+    private static void GunList(BaseGameUIController ui)
+    {
+        ui.gunListController = Child("gunListController", ui.transform).AddComponent<ChoseGunListController>();
+        ui.gunListController.itemList = new ChoseGunItemController[7];
+        for (var i = 0; i < 7; i++)
+        {
+            var slot = Child("itemList" + i, ui.gunListController.transform);
+            slot.SetActive(false);
+            ui.gunListController.itemList[i] = slot.AddComponent<ChoseGunItemController>();
+        }
     }
 
     private static GameObject Child(string name, Transform parent)

@@ -35,6 +35,8 @@ public partial class BattleTests
             Assert.Equal("<color=#FF3737>1</color> 波", GameHarness.TextOf("ProgressText"));
             Assert.Equal("0", GameHarness.TextOf("MoneyText"));
             Assert.Equal("100", GameHarness.TextOf("HPText"));
+            game.Tap("button#1"); // the first HUD prop, as in a level: the trial-gun slots stay hidden while empty
+            Assert.Contains(game.Log, line => line.StartsWith("召唤轰炸"));
             Clean(game);
         }
     }

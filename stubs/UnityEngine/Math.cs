@@ -199,7 +199,6 @@ namespace UnityEngine
             this.a = a;
         }
 
-
         public static Color clear => new Color(0, 0, 0, 0);
         internal static Color white => new Color(1, 1, 1, 1);
 
