@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Networking;
 using DG.Tweening;
@@ -217,11 +218,13 @@ public class ConfigManager
                         Debug.LogError("重新加载"+ nameUrl);
                         Loom.Current.StartCoroutine(_loadConfig(nameUrl, action, callback));
                     },1);
+                    www.Dispose();
                     return;
                 }
                 // Parsing runs before the callback, so awaiting code sees the parsed data once the
                 // task completes.
                 action(www.downloadHandler.text);
+                www.Dispose();
                 callback(true);
             };
         }
@@ -301,10 +304,11 @@ public class ConfigManager
             info.ID = (int)item["ID"];
             info.PrefabeName = (string)item["Name"];
             info.Desc = (string)item["GunDescribe"];
-            // Capacity and SingleRayDamage are parsed from the token's text, so they may be stored
-            // as strings or numbers. float.Parse uses the current culture.
+            // Capacity and SingleRayDamage may be stored as strings or numbers. Capacity is parsed
+            // from the token's text; SingleRayDamage is converted by the token itself, which reads a
+            // string in the invariant culture.
             info.Capacity = int.Parse(item["Capacity"].ToString());
-            info.SingleRayDamage = float.Parse(item["SingleRayDamage"].ToString());
+            info.SingleRayDamage = (float)item["SingleRayDamage"];
             info.Type = (int)item["Type"];
             info.LevelDamage = JsonConvert.DeserializeObject<List<float>>(item["LevelDamage"].ToString());
             _gunInfomationConfig.Add(info.ID, info);
@@ -322,7 +326,7 @@ public class ConfigManager
             info.ID = (int)item["ID"];
             info.Name = (string)item["Name"];
             info.Desc = (string)item["Desc"];
-            info.CDTime = float.Parse(item["CDTime"].ToString());
+            info.CDTime = (float)item["CDTime"];
             info.UnlockGateLevel = (int)item["UnlockGateLevel"];
             info.Price = (int)item["Price"];
             info.PrefabName = (string)item["PrefabName"];
@@ -708,9 +712,9 @@ public class ConfigManager
                 _shopInfo.goldCost = new double[propCostOrReward.Count];
                 for (int i = 0; i < propCostOrReward.Count; i++)
                 {
-                    // double.Parse uses the current culture, and values come from each element's
-                    // ToString.
-                    _shopInfo.goldCost[i] = double.Parse(propCostOrReward[i].ToString());
+                    // Each element's text is written and read in the invariant culture, so numbers
+                    // and strings read alike whatever the device's culture.
+                    _shopInfo.goldCost[i] = double.Parse(Convert.ToString(propCostOrReward[i], CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
                 }
             }
         }

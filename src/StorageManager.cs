@@ -100,14 +100,14 @@ public class StorageManager
         int currentVersion = Interlocked.Increment(ref _version);
         JObject archiveData = JObject.FromObject(_storage);
 
-        bool isSuccess = false;
+        var isSuccess = new TaskCompletionSource<bool>();
         LWSDK.UnityWrapper.updateArchiveInfo(archiveData, currentVersion, false, (code, msg, data, strData) =>
         {
             Debug.Log("SyncData Success");
-            isSuccess = true;
+            isSuccess.TrySetResult(true);
         }, (code, msg) =>
         {
-            isSuccess = false;
+            isSuccess.TrySetResult(false);
         });
         // Also uploads the same archive with a fixed version of 1; its result does not affect the
         // returned value.
@@ -121,7 +121,8 @@ public class StorageManager
         {
             if (_storage != null)
             {
-                return isSuccess;
+                // Waits for the first upload's answer, which may come after this method returns.
+                return isSuccess.Task.Result;
             }
             else
             {

@@ -28,9 +28,9 @@ public class Main : MonoBehaviour
             
         if (PlayerPrefs.GetInt("agreePrivacy", 0) == 0)
         {
-            PlayerPrefs.SetInt("agreePrivacy", 1);
             GameConst.Instance.sdkManager.showPrivacyDialog(new SDKManager.SureCallback(() =>
             {
+                PlayerPrefs.SetInt("agreePrivacy", 1);
                 Init();
             }));
         }
@@ -85,7 +85,7 @@ public class Main : MonoBehaviour
                 });
                 
                 
-                Debug.Log("LoginSuccess22222222------" +data.GetValue("conf")["audit_status"]);
+                Debug.Log("LoginSuccess22222222------" +data.GetValue("conf")?["audit_status"]);
                 if(data.GetValue("conf") !=null && data.GetValue("conf")["audit_status"] !=null){
                     Debug.Log("LoginSuccess333333------");
                     if((int)data.GetValue("conf")["audit_status"] > 0){
@@ -141,6 +141,7 @@ public class Main : MonoBehaviour
                Loom.QueueOnMainThreadWithDely(()=>{
                    Debug.LogError("SDK登录重试");
                    AnalysisManager.Instance.TriggerCustomEvent("sign_fail", new Dictionary<string, string>() { { "2", "2" } });
+                   Init();
                },2);
                 
             }

@@ -1,10 +1,17 @@
 using System;
+using System.Globalization;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
+using ElreRel;
 using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The start's jobs: boot, save to the server stand-in, idle earnings, daily reset, back key.</summary>
+/// <summary>The start's jobs: boot (with its config and server answers), save to the server stand-in, idle earnings, daily reset, back key.</summary>
 public class BootTests
 {
     [Fact]
@@ -27,6 +34,57 @@ public class BootTests
             Assert.Equal("第 1 关", GameHarness.TextOf("RecruitButtonText"));
             Assert.True(game.RunUntil(() => GameHarness.TextOf("ProgressText") == "正在检测网络状态..（100%）", 10));
             Assert.Empty(Engine.Errors);
+        }
+    }
+
+    [Fact]
+    public void ConfigNumbersWrittenAsTextReadAlikeUnderACommaCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var config = new ConfigManager();
+            Load(config, "_gunInfomationLoadComplete", "{\"1\":{\"ID\":1,\"Name\":\"G\",\"GunDescribe\":\"\",\"Capacity\":\"30\",\"SingleRayDamage\":\"2.5\",\"Type\":1,\"LevelDamage\":[1.5]}}");
+            Load(config, "_shopInfoLoadComplete", "{\"gold_cost\":[\"1.5\",2.5]}");
+            Assert.Equal(2.5f, config.GetGunInfomationConfig(1).SingleRayDamage);
+            Assert.Equal(new[] { 1.5, 2.5 }, config.shopInfo.goldCost);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    private static void Load(ConfigManager config, string loader, string json) =>
+        typeof(ConfigManager).GetMethod(loader, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(config, new object[] { json });
+
+    [Fact]
+    public void ServerPlainTextAnswerComesBackAsDataWithOrWithoutCrypto()
+    {
+        using (var game = new GameHarness())
+        {
+            var port = new TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+            port.Stop();
+            var server = new HttpListener();
+            server.Prefixes.Add(url);
+            server.Start();
+            Task.Run(() =>
+            {
+                for (var i = 0; i < 2; i++)
+                {
+                    var answer = server.GetContext().Response;
+                    answer.OutputStream.Write(Encoding.UTF8.GetBytes("file \"a\\b\" saved"));
+                    answer.Close();
+                }
+            });
+            Assert.Equal("file \"a\\b\" saved", (string)NetworkManager.Instance.Post(url, "{}").Data["data"]);
+            foreach (var field in new[] { "_desrgbKey", "_desrgbIV" })
+                typeof(GameConfig).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GameConfig.Instance, "12345678");
+            Assert.Equal("file \"a\\b\" saved", (string)NetworkManager.Instance.Post(url, "{}", true).Data["data"]);
+            server.Stop();
         }
     }
 

@@ -107,11 +107,11 @@ namespace ElreRel
             else
             {
                 jsonData = new JObject();
-                jsonData["d"] = "{\r\n        \"data\":\"" + result + "\"\r\n      }";
+                jsonData["d"] = "{\r\n        \"data\":" + JsonConvert.ToString(result) + "\r\n      }";
                 jsonData["c"] = "0";
                 jsonData["m"] = "success";
             }
-            if (isCrypto)
+            if (isCrypto && result.Contains("{"))
             {
                 if (string.IsNullOrEmpty(GameConfig.Instance.DesrgbKey) || string.IsNullOrEmpty(GameConfig.Instance.DesrgbIV))
                 {

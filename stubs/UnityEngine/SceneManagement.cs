@@ -67,5 +67,10 @@ namespace UnityEngine.Networking
         {
             return new UnityWebRequestAsyncOperation(this, Task.Run(() => File.ReadAllText(url)));
         }
+
+        /// <summary>Nothing native is held here to release.</summary>
+        public void Dispose()
+        {
+        }
     }
 }
