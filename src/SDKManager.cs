@@ -196,10 +196,11 @@ public class SDKManager : MonoBehaviour
 
     public void hidebanner()
     {
-        // Nothing to close before any banner key exists.
+        // Nothing to close before any banner key exists, but the flag keeps a banner that loads
+        // later hidden.
+        _isHideBanner = true;
         if (_bannerKey == "")
         { return; }
-        _isHideBanner = true;
         _isBannerLoad = false;
         _isShowingBanner = false;
         LWSDK.UnityWrapper.closeBannerAd(_bannerKey);
@@ -227,7 +228,7 @@ public class SDKManager : MonoBehaviour
             // the next showbanner.
             if (_isShowingBanner)
             {
-                LWSDK.UnityWrapper.closeBannerAd(_refleshkey);
+                LWSDK.UnityWrapper.closeBannerAd(_bannerKey);
                 LWSDK.UnityWrapper.showBannerAd(_refleshkey, 0, 100);
             }
             _bannerKey = _refleshkey;

@@ -33,9 +33,10 @@ public class WebViewController : MonoBehaviour
 
         });
         Vector2[] v = RectTransformToScreenSpace(rectTransform);
-        // SetMargins takes distances from each screen edge, so the right and bottom values are the
-        // screen size minus the rect's top-right corner.
-        webViewObject.SetMargins((int)v[0].x, (int)v[0].y, Screen.width - (int)v[1].x, Screen.height - (int)v[1].y);
+        // SetMargins takes distances from each screen edge and screen y starts at the bottom, so the
+        // left and bottom values are the rect's bottom-left corner, and the top and right values are
+        // the screen size minus its top-right corner.
+        webViewObject.SetMargins((int)v[0].x, Screen.height - (int)v[1].y, Screen.width - (int)v[1].x, (int)v[0].y);
         webViewObject.LoadURL("https://static.example/game-static/g23/web/index.html");
     }
 

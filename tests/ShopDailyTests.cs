@@ -544,6 +544,8 @@ public class ShopDailyTests
             game.Tap("UpdateBtn");
             Assert.Equal("无需更新", Tip);
             Assert.Null(GameHarness.Find<NoticeViewController>("NoticeDialog(Clone)"));
+            GameConst.Instance.sdkManager.refleshBannerOnTime(); // what the banner's InvokeRepeating calls
+            Assert.Contains("Ad: banner 'banner_game' closed", game.Log); // the refreshed banner replaces the shown one
         }
     }
 
@@ -594,6 +596,7 @@ public class ShopDailyTests
             game.Home();
             game.Run(0.5f);
             Assert.Contains("WebView: LoadURL https://static.example/game-static/g23/web/index.html", game.Log);
+            Assert.Contains("WebView: SetMargins -50 1870 1030 -50", game.Log); // the 100x100 page centred on screen point (0, 0)
             game.Tap("OpinionButton");
             Assert.Equal(GameConst.Instance.qq_code, GameHarness.TextOf("qqText"));
             game.Tap("privacyButton");

@@ -404,8 +404,9 @@ namespace LWSDK
             }
 
             /// <summary>
-            /// The reward callback fires on verification and ignores the verify flag. It reports
-            /// code 0 with an empty JObject and empty strData either way.
+            /// The reward callback fires on verification. A passed check reports code 0 with an
+            /// empty JObject and empty strData; a failed one reports the failure, so no reward is
+            /// given.
             /// </summary>
             public void onAdVerify(AndroidJavaObject androidJavaObject, bool verify)
             {
@@ -413,6 +414,11 @@ namespace LWSDK
                 var code = 0;
                 var msg = "播放成功";
                 var strData = "";
+                if (!verify)
+                {
+                    _fail(-1, "奖励验证失败");
+                    return;
+                }
                 _success(code, msg, jsonObject, strData);
             }
 
