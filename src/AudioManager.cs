@@ -115,8 +115,8 @@ public class AudioManager : MonoBehaviour
 
             _bGMusic.clip = clip;
             _bGMusic.Play();
-            // Every newly started track plays at volume 0.5, whatever the volume was before.
-            _bGMusic.volume = 0.5f;
+            // Every newly started track plays at volume 0.5, or stays muted while music is off.
+            _bGMusic.volume = _musicStatus ? 0.5f : 0f;
         }
         else
         {
@@ -146,6 +146,7 @@ public class AudioManager : MonoBehaviour
             return;
         }
         _loopEffectMusic.clip = clip;
+        _loopEffectMusic.volume = _musicStatus ? volume : 0f;
         _loopEffectMusic.Play();
     }
 
@@ -166,7 +167,7 @@ public class AudioManager : MonoBehaviour
         }
     }
 
-    public IEnumerable LoadBgmAsync()
+    public IEnumerator LoadBgmAsync()
     {
         var resourceRequest = Resources.LoadAsync<AudioClip>("Audio/UIAudio/" + AudioName.bgm.ToString());
         yield return resourceRequest;

@@ -211,10 +211,15 @@ public class EarningsManager
             {
                 // Stamping _count instead of adding the interval drops any time past the interval.
                 gunData.SetLastEarnedTime(_count);
-                PlayerInfoManager.Instance.gold += gunData.GetEarningGoldCout();
-                // The foreach variable is fresh each iteration, so each queued callback reports
-                // its own parentId.
-                Loom.QueueOnMainThread(()=>AddGold?.Invoke(gunData.parentId));
+                double earningGold = gunData.GetEarningGoldCout();
+                // The gold is added on the main thread, which makes every other change to it, so
+                // no update is lost. The foreach variable is fresh each iteration, so each queued
+                // callback reports its own parentId.
+                Loom.QueueOnMainThread(()=>
+                {
+                    PlayerInfoManager.Instance.gold += earningGold;
+                    AddGold?.Invoke(gunData.parentId);
+                });
             }
         }
     }

@@ -10,8 +10,8 @@ using LWSDK;
 
 /// <summary>
 /// Drives one level of play: picks the map, runs the waves or the box-enemy swarm, drops loot and
-/// tracks reward totals. Delayed callbacks check _id against _verifyId so work queued for an
-/// earlier run stops once the level restarts or enemies are cleared.
+/// tracks reward totals. Delayed callbacks check _id against the _verifyId they were queued under,
+/// so work queued for an earlier run stops once the level restarts or enemies are cleared.
 /// </summary>
 public class GameSceneController : BaseGameController
 {
@@ -34,11 +34,11 @@ public class GameSceneController : BaseGameController
     public Dictionary<string, GameObject> Maps;
     private string curMap;
     private GameObject curMapInst;
-    private float _id;
+    private double _id;
 
     //用来验证延迟回调是否应该结束运作
-    private float _verifyId;
-    public float id
+    private double _verifyId;
+    public double id
     {
         get
         {
@@ -194,11 +194,12 @@ public class GameSceneController : BaseGameController
 
     public void Restart()
     {
-        // A new stamp per run lets delayed callbacks detect that they belong to an older run. A
-        // millisecond count near 1.7e12 does not fit a float exactly, so stamps taken close
-        // together can round to the same value.
-        _verifyId = (float)Convert.ToInt64((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalMilliseconds);  //毫秒数
+        // A new stamp per run lets delayed callbacks, which keep the stamp they were queued
+        // under, detect that they belong to an older run. A double holds the millisecond count
+        // exactly, so runs started a millisecond or more apart never share a stamp.
+        _verifyId = Convert.ToInt64((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalMilliseconds);  //毫秒数
         _id = _verifyId;
+        double verifyId = _verifyId;
         StartGame();
 
         //特殊怪物
@@ -227,7 +228,7 @@ public class GameSceneController : BaseGameController
 
                         // This callback can fire seconds later. If the level was restarted or
                         // cleared since then, the stale box enemy is not spawned.
-                        if (_id != _verifyId)
+                        if (_id != verifyId)
                         {
                             return;
                         }
@@ -264,7 +265,7 @@ public class GameSceneController : BaseGameController
 
     public void RemoveAllEnemy()
     {
-        // Zeroing _id makes every pending spawn callback fail its _id != _verifyId check, so no
+        // Zeroing _id makes every pending spawn callback fail its _id != verifyId check, so no
         // enemy appears after the fail dialog.
         _id = 0;
         int childCount = EnemyGroup.transform.childCount;
@@ -419,6 +420,7 @@ public class GameSceneController : BaseGameController
         {
             return;
         }
+        double verifyId = _verifyId;
 
         if (_currentLevel.BoxMonster == 0)
         {
@@ -474,7 +476,7 @@ public class GameSceneController : BaseGameController
             int generateWaveCount = _currentWave;
             Loom.QueueOnMainThreadWithDely(() =>
             {
-                if (_id != _verifyId)
+                if (_id != verifyId)
                 {
                     return;
                 }
@@ -501,7 +503,7 @@ public class GameSceneController : BaseGameController
                             return;
                         }
 
-                        if (_id != _verifyId)
+                        if (_id != verifyId)
                         {
                             return;
                         }
@@ -563,7 +565,7 @@ public class GameSceneController : BaseGameController
             Loom.QueueOnMainThreadWithDely(() =>
             {
                 float dely = 0;
-                if (_id != _verifyId)
+                if (_id != verifyId)
                 {
                     return;
                 }
@@ -582,7 +584,7 @@ public class GameSceneController : BaseGameController
                             return;
                         }
 
-                        if (_id != _verifyId)
+                        if (_id != verifyId)
                         {
                             return;
                         }
@@ -819,6 +821,11 @@ public class GameSceneController : BaseGameController
                         }
 
                         if (!PlayerController)
+                        {
+                            return;
+                        }
+
+                        if (!Gold)
                         {
                             return;
                         }

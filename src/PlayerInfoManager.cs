@@ -44,7 +44,8 @@ public class PlayerInfoManager
     private int _playerLevel = 1;
     private double _gold;
     private int _diamond;
-    private int _lockCount;
+    // All twelve slots count as locked until Init works the count out from the player level.
+    private int _lockCount = 12;
     private int _propUnlockLevel;
     private int _phaseGiftLevel;
     

@@ -494,4 +494,19 @@ public partial class BattleTests
             Clean(game);
         }
     }
+
+    [Fact]
+    public void ReplayRightAfterALossSpawnsOnlyTheNewRunsWave()
+    {
+        using (var game = new GameHarness())
+        {
+            var scene = StartLevel(game);
+            scene.PlayerController.Hurt(1000, Color.clear); // killed before the first wave has come in
+            game.Tap("ReplayButton");
+            Assert.True(game.RunUntil(() => !scene.gamePause, 3));
+            game.Run(8);
+            Assert.Equal(scene.waveEnemyCount[1], Alive(scene).Count);
+            Clean(game);
+        }
+    }
 }

@@ -31,6 +31,17 @@ public class BootTests
     }
 
     [Fact]
+    public void MusicTurnedOffStaysMutedWhenTheHomeTrackStarts()
+    {
+        using (var game = new GameHarness())
+        {
+            PlayerPrefs.SetInt("musicStatus", 0); // set off in the settings on an earlier run
+            game.Boot();
+            Assert.Equal(0, AudioManager.Instance.BgVolume);
+        }
+    }
+
+    [Fact]
     public void SavedArchiveComesBackOnNextLogin()
     {
         string folder;
@@ -61,6 +72,29 @@ public class BootTests
             var text = GameHarness.TextOf("GoldText");
             Assert.True(game.WaitReal(() => PlayerInfoManager.Instance.gold > gold && GameHarness.TextOf("GoldText") != text, 20));
             Assert.Equal(25, PlayerInfoManager.Instance.gold - gold, 0);
+        }
+    }
+
+    [Fact]
+    public void EarningsLoseNoGoldWhileTheMainThreadSpendsIt()
+    {
+        using (var game = new GameHarness())
+        {
+            var home = game.Boot();
+            var player = PlayerInfoManager.Instance;
+            player.AddExperience(1017); // player level 9: all twelve slots open
+            while (home.CreatNewItem(30)) { } // level-30 guns earn every 1.3 s
+            var paid = 0.0;
+            EarningsManager.Instance.AddGold += id => paid += player.gunDataList[id].GetEarningGoldCout();
+            var gold = player.gold;
+            Assert.True(game.WaitReal(() =>
+            {
+                for (var i = 0; i < 2000000; i++) { player.gold -= 1; player.gold += 1; } // buys and refunds
+                return paid >= 33 * player.gunDataList[1].GetEarningGoldCout();
+            }, 30));
+            EarningsManager.Instance.StopEaring();
+            game.Run(0.1f);
+            Assert.Equal(gold + paid, player.gold);
         }
     }
 

@@ -109,6 +109,7 @@ public class HomeBoardTests
             Assert.Equal(50, Player.gold);
 
             Player.gold = 1e6;
+            Player.AddExperience(1017); // player level 9: all twelve slots open
             for (var i = 0; i < 11; i++) game.Tap("fastBuyButtonController");
             Assert.DoesNotContain(-1, Levels);
             var gold = Player.gold;
@@ -125,6 +126,7 @@ public class HomeBoardTests
         using (var game = new GameHarness())
         {
             var home = game.Home();
+            Player.AddExperience(1017); // player level 9: all twelve slots open
             Player.gunLevel = 7;
             home.InitFastBuyButton();
             for (var i = 0; i < 5; i++) game.Tap("fastBuyButtonController");
@@ -173,6 +175,22 @@ public class HomeBoardTests
     }
 
     [Fact]
+    public void BoardOpensFourSlotsAtFirstAndOneMoreOnAPlayerLevelUp()
+    {
+        using (var game = new GameHarness())
+        {
+            var home = game.Home();
+            Assert.Equal(4, home.PointList.Count(p => !p.IsLock));
+            for (var i = 0; i < 3; i++) game.Tap("fastBuyButtonController");
+            Merge(game, home.PointList[1], home.PointList[0]);
+            Merge(game, home.PointList[3], home.PointList[2]); // 4 experience: player level 2
+            Assert.Equal(2, Player.playerLevel);
+            Assert.True(Player.isIncreased);
+            Assert.Equal(5, home.PointList.Count(p => !p.IsLock));
+        }
+    }
+
+    [Fact]
     public void DragGuardsRefuseALevel30MergeAndSellingTheLastItem()
     {
         using (var game = new GameHarness())
@@ -199,6 +217,7 @@ public class HomeBoardTests
         using (var game = new GameHarness())
         {
             var home = game.Home();
+            Player.AddExperience(1017); // player level 9: all twelve slots open
             game.Tap("fastBuyButtonController");
             Drag(game, home.PointList[1], home.PointList[5]);
             Assert.Equal(new[] { 1, -1, -1, -1, -1, 1 }, Levels.Take(6));

@@ -118,6 +118,7 @@ public class ShopDailyTests
         using (var game = new GameHarness())
         {
             game.Home();
+            Player.AddExperience(1017); // player level 9: all twelve slots open
             // what the earnings thread does every airbox_time seconds
             AirDropManager.Instance.GetAirDropBox();
             AirDropManager.Instance.DistributedEvent();
