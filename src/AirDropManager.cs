@@ -305,8 +305,8 @@ public class AirDropManager
     }
 
     /// <summary>
-    /// Returns a new shuffled list by inserting each item at a random index below the current
-    /// length. The input list is left as it is.
+    /// Returns a new shuffled list by inserting each item at a random index from 0 up to the
+    /// current length. The input list is left as it is.
     /// </summary>
     public List<T> RandomSort<T>(List<T> list)
     {
@@ -314,7 +314,7 @@ public class AirDropManager
         var newList = new List<T>();
         foreach (var item in list)
         {
-            newList.Insert(random.Next(newList.Count), item);
+            newList.Insert(random.Next(newList.Count + 1), item);
         }
 
         return newList;

@@ -16,9 +16,13 @@ public class AlienSperpentAction : MonoBehaviour
         roarEffectObject.transform.position = new Vector3(transform.position.x, 0, transform.position.z);
         roarEffectObject.transform.forward = transform.forward;
         // The hit is sent 0.8 seconds after the slash spawns, to a component on this object that
-        // handles "AttackHit".
+        // handles "AttackHit", unless the boss is gone by then.
         Loom.QueueOnMainThreadWithDely(
             () => {
+                if (!this)
+                {
+                    return;
+                }
                 SendMessage("AttackHit");
             },
             0.8f
@@ -35,6 +39,10 @@ public class AlienSperpentAction : MonoBehaviour
             () => {
                 // Same 0.8 second delay as the right slash, so both sides land their hit at the
                 // same moment.
+                if (!this)
+                {
+                    return;
+                }
                 SendMessage("AttackHit");
             },
             0.8f

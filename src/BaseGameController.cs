@@ -312,6 +312,11 @@ public class BaseGameController : MonoBehaviour
         Destroy(Instantiate(Plane, transform), 3f);
         Loom.QueueOnMainThreadWithDely(() =>
         {
+            if (!this)
+            {
+                return;
+            }
+
             var obj = Instantiate(item, ItemGroup);
             var propPos = ConfigManager.Instance.propPos;
             obj.transform.localPosition = new Vector3(UnityEngine.Random.Range(propPos.MinXRanage, propPos.MaxXRanage), 0

@@ -80,7 +80,7 @@ public class CloneGunController : MonoBehaviour
         var t = _getMinDistance();
         ItemController itemController = t ? t.gameObject.GetComponent<ItemController>() : null;
         // In the show area this copy is always destroyed; with the same level already on display,
-        // the code goes on to the checks below.
+        // nothing else changes.
         if (t && t.tag == "ShowArea")
         {
             Destroy(gameObject);
@@ -90,6 +90,7 @@ public class CloneGunController : MonoBehaviour
                 _sceneController.UpdateShowItem();
                 return;
             }
+            return;
         }
         if (t && t.tag == "Sell")
         {
@@ -146,6 +147,7 @@ public class CloneGunController : MonoBehaviour
         {
             GloablCanvasManager.Instance.ShowTips("已达到最高等级！");
             _moveToParentPos();
+            return;
         }
         Destroy(gameObject);
     }

@@ -357,22 +357,25 @@ public class EnemyController : MonoBehaviour
                 var skinnedMeshRenderer = trans.GetComponent<SkinnedMeshRenderer>();
                 if(skinnedMeshRenderer)
                 {
+                    var materials = skinnedMeshRenderer.materials;
                     for(var i=0;i<skinnedMeshRenderer.materials.Length;++i)
                     {
-                        skinnedMeshRenderer.materials[i] = material;
+                        materials[i] = material;
                     }
-                    // Assigning .materials[i] writes to a returned copy of the array, so only the
-                    // .material assignment on the next line actually takes effect, and it sets
-                    // just the first slot.
+                    // .materials returns a copy of the array, so the filled copy is assigned back
+                    // to give every slot the dissolve material.
+                    skinnedMeshRenderer.materials = materials;
                     skinnedMeshRenderer.material = material;
                 }
                 var meshRenderer = trans.GetComponent<MeshRenderer>();
                 if(meshRenderer)
                 {
+                    var materials = meshRenderer.materials;
                     for(var i=0;i<meshRenderer.materials.Length;++i)
                     {
-                        meshRenderer.materials[i] = material;
+                        materials[i] = material;
                     }
+                    meshRenderer.materials = materials;
                     meshRenderer.material = material;
                 }
             });

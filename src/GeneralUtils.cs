@@ -27,8 +27,8 @@ public class GeneralUtils
     public static float CalculateMaxDistance(MeshFilter meshFilter)
     {
         float maxDistance = 0f;
-        // Reading .mesh gives this filter its own mesh instance.
-        Vector3[] vs = meshFilter.mesh.vertices;
+        // Reads the shared mesh's vertices, so no mesh instance is made for this filter.
+        Vector3[] vs = meshFilter.sharedMesh.vertices;
         for (int i = 0; i < vs.Length; i++)
         {
             var v = vs[i];

@@ -41,7 +41,7 @@ public class GunData
     // 基于初始魔盒数据 在购买特权后更新 不能用在枪械融合专场
     public void SetEarn()
     {
-        if(_level!=-1 || _level != 0)
+        if(_level!=-1 && _level != 0)
         {
             _earningGoldCout = (float)GameConst.Instance.EarnConfig["produce"] * Mathf.Pow(2, (float)(level - 1));
             _earningGoldCout *= PrivilegeManager.Instance.gainGate;

@@ -389,18 +389,18 @@ public class ItemController : MonoBehaviour,
 
     private void _updateGunAni()
     {
-        // The child count is read once and GetChild(0) is destroyed each time. Destroy is deferred
-        // until the end of the frame, so the children are cleared without skipping any.
+        // The child count is read once and GetChild(i) is destroyed each time. Destroy is deferred
+        // until the end of the frame, so the children keep their indexes and none is skipped.
         int childCount1 = AniGunPoint1.childCount;
         for (int i = 0; i < childCount1; i++)
         {
-            Destroy(AniGunPoint1.GetChild(0).gameObject);
+            Destroy(AniGunPoint1.GetChild(i).gameObject);
         }
 
         int childCount2 = AniGunPoint2.childCount;
         for (int i = 0; i < childCount2; i++)
         {
-            Destroy(AniGunPoint2.GetChild(0).gameObject);
+            Destroy(AniGunPoint2.GetChild(i).gameObject);
         }
         string name = ConfigManager.Instance.GetGunInfomationConfig(_gunData.level).PrefabeName;
         GameObject prefab = ResourceManager.Instance.LoadResource("MainGunItem/" + name);

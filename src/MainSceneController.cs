@@ -1107,6 +1107,7 @@ public bool CompoundTutorial(){
            rm.position=pos;
            seq.Append(rm.DOMove(pos1,1.2f));
            seq.SetLoops(-1);
+           seq.SetTarget(_finger);
            return true;
         }  
     return false;

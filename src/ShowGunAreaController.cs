@@ -58,6 +58,15 @@ public class ShowGunAreaController : MonoBehaviour
         gunCamera.targetTexture = _gunAreaTexture;
     }
 
+    void OnDestroy()
+    {
+        // The texture made in Start goes with the panel, so a new panel does not add another.
+        if (_gunAreaTexture)
+        {
+            Destroy(_gunAreaTexture);
+        }
+    }
+
     public void ShowLevelText()
     {
         var desc = ConfigManager.Instance.GetGunInfomationConfig(PlayerInfoManager.Instance.showGunData.level).Desc;

@@ -355,7 +355,11 @@ namespace UnityEngine
             set => _material = value;
         }
 
-        public Material[] materials => _materials ?? (_materials = new[] { _material });
+        public Material[] materials
+        {
+            get => _materials ?? (_materials = new[] { _material });
+            set => _materials = value;
+        }
     }
 
     public class MeshRenderer : Renderer { }
@@ -367,7 +371,7 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
-        public Mesh mesh { get; set; } = new Mesh();
+        public Mesh sharedMesh { get; set; } = new Mesh();
     }
 
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
