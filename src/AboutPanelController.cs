@@ -7,7 +7,7 @@ public class AboutPanelController : MonoBehaviour
     public Button CloseBtn;
     void Start()
     {
-        // Removes the panel as soon as it starts, so it is never shown.
-        Destroy(gameObject);
+        // The close button removes the panel.
+        CloseBtn.onClick.AddListener(() => Destroy(gameObject));
     }
 }

@@ -56,15 +56,15 @@ public class AirDropController : MonoBehaviour
         }
     }
 
-    private void OnEnable()
+    private void Awake()
     {
-        // Subscribed in OnEnable and removed in OnDisable so a disabled or destroyed button never
-        // receives manager events.
+        // Subscribed in Awake and removed in OnDestroy, so the hidden button still hears a new
+        // airdrop and shows itself again; a destroyed button never receives manager events.
         AirDropManager.Instance.AirDrop += OnAirDrop;
         AirDropManager.Instance.CloseAirDrop += CloseAirDrop;
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         AirDropManager.Instance.AirDrop -= OnAirDrop;
         AirDropManager.Instance.CloseAirDrop -= CloseAirDrop;

@@ -108,11 +108,13 @@ public class CommonRewardDialogController : DialogBase
         }
         else
         {
-            // Each finished video credits the whole list again, since nothing here blocks a
-            // repeat.
+            // Once the video has credited the list, the dialog works as in free mode: the button
+            // only closes it.
             GameConst.Instance.sdkManager.showRewardVideo(_videoLoc, () =>
             {
                 _get();
+                _freeGet = true;
+                CloseDialog();
             });
         }
     }

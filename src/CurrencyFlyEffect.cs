@@ -56,7 +56,7 @@ public class CurrencyFlyEffect : MonoBehaviour
             var offy = UnityEngine.Random.Range(-_offsetY, _offsetY);
             var pos = new Vector3(oj.transform.position.x + offx, oj.transform.position.y + offy,
                 oj.transform.position.z);
-            // The scatter takes 0.5s, which the delayed Fly start below waits out.
+            // The scatter takes 0.5s, which Fly waits out before the icons leave.
             oj.transform.DOMove(pos, 0.5f).SetUpdate(true);
 
             _ojList.Add(oj);
@@ -82,11 +82,12 @@ public class CurrencyFlyEffect : MonoBehaviour
             }, 0.3f);
         }
 
-        Loom.QueueOnMainThreadWithDely(() => { StartCoroutine(Fly(action)); }, 0.5f);
+        StartCoroutine(Fly(action));
     }
 
     private IEnumerator Fly(Action action = null)
     {
+        yield return new WaitForSeconds(0.5f);
         foreach (var oj in _ojList)
         {
             // Icons are only hidden on arrival. CleanList destroys them on the next call.

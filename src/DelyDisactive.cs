@@ -6,8 +6,7 @@ public class DelyDisactive : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // Start runs only once per component, so reactivating via Reset does not schedule another
-        // hide.
+        // Start runs only once per component, so Reset schedules the hide again itself.
         Invoke("_disactive", Dely);
     }
 
@@ -19,5 +18,6 @@ public class DelyDisactive : MonoBehaviour
     public void Reset()
     {
         gameObject.SetActive(true);
+        Invoke("_disactive", Dely);
     }
 }

@@ -144,9 +144,9 @@ public class DialDialogController : DialogBase
         _lastIndex = _index;
         Context.transform.rotation = Quaternion.Euler(0, 0, _lastAngle);
         // Ten full turns backward ending on the slot; for example index 2 gives -(3600 - 120) =
-        // -3480 degrees.
+        // -3480 degrees. FastBeyond360 turns the whole way instead of the shortest way round.
         int rota = -(360* _rotaCount - (_index * 60));
-        Context.transform.DORotate(new Vector3(0, 0, rota), 6f).SetEase(Curve).OnComplete(() => {
+        Context.transform.DORotate(new Vector3(0, 0, rota), 6f, RotateMode.FastBeyond360).SetEase(Curve).OnComplete(() => {
             // The spin itself lasts 6 seconds, and both buttons stay blocked until it ends.
             _lastAngle = _index * 60;
             _banButton = false;

@@ -52,12 +52,15 @@ public class FingerEffect : MonoBehaviour
 
     void OnDisable()
     {
+        // Rewound first, so the next enable starts from where this one did.
+        _sequence.Rewind();
         _sequence.Kill();
     }
 
     public void ResetScale()
     {
         _sequence.Kill();
+        _sequence = DOTween.Sequence().SetUpdate(IgnoreTimeScale);
         _sequence.Append(transform.DOScale(new Vector3(scaleSize, scaleSize, scaleSize), scaleTime))
             .AppendInterval(0).Append(transform.DOScale(new Vector3(1, 1, 1), scaleTime)
                 .SetLoops(-1, LoopType.Yoyo));

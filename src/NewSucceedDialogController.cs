@@ -72,11 +72,11 @@ public class NewSucceedDialogController : DialogBase
         _sceneController = sceneController;
         _sceneUIController = sceneUIController;
         // The normal collect button appears after NormalGetButtonDelay seconds. The null check
-        // covers the dialog being destroyed before then, and the fade uses unscaled time so it
-        // still runs while the game is paused.
+        // covers the dialog being destroyed before then, _isGetAward an award already taken, and
+        // the fade uses unscaled time so it still runs while the game is paused.
         Loom.QueueOnMainThreadWithDely(() =>
         {
-            if (GetButton)
+            if (GetButton && !_isGetAward)
             {
                 if (GameConst.Instance.NormalGetButtonDelay != 0)
                 {
@@ -311,7 +311,7 @@ public class NewSucceedDialogController : DialogBase
         });
         Loom.QueueOnMainThreadWithDely(() =>
         {
-            LevelProgressCanvas.DOFade(1, 0.5f);
+            if (LevelProgressCanvas) LevelProgressCanvas.DOFade(1, 0.5f);
         }, 0.6f);
     }
 

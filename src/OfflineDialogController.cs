@@ -77,13 +77,12 @@ public class OfflineDialogController : DialogBase
     }
 
     /// <summary>
-    /// The video path checks _isGetAward only on click. The check is not repeated when the ad
-    /// callback runs.
+    /// The video path checks _isGetAward on click and again when the ad callback runs.
     /// </summary>
     private void _getOffineClick()
     {
         if (_isGetAward) return;
-        GameConst.Instance.sdkManager.showRewardVideo("offline", () => { _getAward(true); });
+        GameConst.Instance.sdkManager.showRewardVideo("offline", () => { if (!_isGetAward) _getAward(true); });
     }
 
     /// <summary>

@@ -17,8 +17,8 @@ public class PropItemController : MonoBehaviour
 
     public GameObject LuckyGiftPrefab;
     /// <summary>
-    /// The price stays 0 while the prop is locked. The click handler rechecks the lock before using
-    /// it.
+    /// The price stays 0 while the prop is locked. The click handler rechecks the lock and reads the
+    /// price again before using it.
     /// </summary>
     private int _price;
     private int _propID;
@@ -56,6 +56,7 @@ public class PropItemController : MonoBehaviour
                 GloablCanvasManager.Instance.ShowTips("未解锁");
                 return;
             }
+            _price = ConfigManager.Instance.GetPropInfomationConfig(_propID).Price;
             if (PlayerInfoManager.Instance.diamond - _price >= 0)
             {
                 PlayerInfoManager.Instance.diamond -= _price;

@@ -36,9 +36,9 @@ public class ChangeNameDialogController : DialogBase
         {
             _mainSceneController.AddDiamond(-_costCount);
             GloablCanvasManager.Instance.ShowTips("改名成功");
-            // The name is taken from the input's display Text. Refresh then updates the open
-            // leaderboard.
-            RankManager.Instance.myData.Name = InputText.text;
+            // The name is taken from the input field, whose display Text may show only part of it.
+            // Refresh then updates the open leaderboard.
+            RankManager.Instance.myData.Name = InputFieldComponent.text;
             _rankDialogController.Refresh();
             CloseDialog();
         }

@@ -23,7 +23,7 @@ public class RedPointManager
     private bool _signRedPoint;
     private bool _taskRedPoint;
     private bool _autoCompundRedPoint = true;
-    private bool _sidebarRedPoint;
+    private bool _sidebarRedPoint = true;
 
     public bool autoCompundRedPoint
     {
@@ -107,8 +107,8 @@ public class RedPointManager
     }
 
     /// <summary>
-    /// True when task, sign or dial is set. It is recomputed only in those three setters, so it
-    /// reads false until one of them is set, even though dial starts true.
+    /// True when task, sign or dial is set. It is recomputed in those three setters, and starts
+    /// true because dial starts true.
     /// </summary>
     public bool sidebarRedPoint
     {

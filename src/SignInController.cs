@@ -99,7 +99,7 @@ public class SignInController : DialogBase
     {
         if (_isGetAward)
             return;
-        GameConst.Instance.sdkManager.showRewardVideo("sign", () => { _getAward(true); });
+        GameConst.Instance.sdkManager.showRewardVideo("sign", () => { if (!_isGetAward) _getAward(true); });
     }
 
     /// <summary>

@@ -98,8 +98,8 @@ public class TaskItemController : MonoBehaviour
 
     private void _getTaskPrizeClick()
     {
-        // Blocks repeat taps. Only _getTaskPrizeReward sets _canClick back to true, and neither
-        // claim path shown here calls it.
+        // Blocks repeat taps. An unfinished video never calls back, so the video path lets go of
+        // _canClick once the video is asked for, and its callback pays only a task still claimable.
         if (!_canClick)
             return;
         _canClick = false;
@@ -110,7 +110,8 @@ public class TaskItemController : MonoBehaviour
         }
         else
         {
-            GameConst.Instance.sdkManager.showRewardVideo("mission", () => { _freeGet(); });
+            GameConst.Instance.sdkManager.showRewardVideo("mission", () => { if (_taskData.canReceivePrize) _freeGet(); });
+            _canClick = true;
         }
     }
 

@@ -136,6 +136,14 @@ public class ShopDailyTests
                 Assert.Equal(props[id] + items.Where(i => i.ItemType == 1 && i.ItemID == id).Sum(i => (int)i.Count), Player.propCountList[id]);
             Assert.False(GameHarness.Find<Button>("AirDropButton").gameObject.activeSelf);
             Assert.Empty(Engine.Errors);
+
+            // in the prefab the button is the controller's own object: hidden, it still hears the next airdrop
+            var drop = GameHarness.Find<AirDropController>();
+            drop.AirDropButton = drop.GetComponent<Button>();
+            drop.CloseAirDrop();
+            AirDropManager.Instance.GetAirDropBox();
+            AirDropManager.Instance.DistributedEvent();
+            Assert.True(drop.gameObject.activeSelf);
         }
     }
 
@@ -175,6 +183,11 @@ public class ShopDailyTests
             Assert.Equal(3, Player.propCountList[0]);
             Assert.Equal("已拥有:<color=#FF7A07>3</color>", row.OwnText.text);
             Assert.Equal("购买成功", Tip);
+
+            Player.AddGateLevel();
+            Player.AddGateLevel(); // the medkit unlocks while its row, set up locked, is open
+            game.Press(Row<PropItemController>(1).BuyButton);
+            Assert.Equal(30 - ConfigManager.Instance.GetPropInfomationConfig(1).Price, Player.diamond);
         }
     }
 
@@ -441,7 +454,15 @@ public class ShopDailyTests
             game.Tap("GetButton");
             Assert.Contains("Ad: rewarded video 'turntable' watched", game.Log);
             Assert.Equal(2, DialManager.Instance.dialCount);
-            game.Run(6.5f);
+            var wheel = GameHarness.Find<DialDialogController>("DialDialog(Clone)").Context.transform;
+            float turned = 0, angle = wheel.eulerAngles.z;
+            for (var i = 0; i < 130; i++)
+            {
+                game.Run(0.05f);
+                turned += System.Math.Abs(Mathf.LerpAngle(angle, wheel.eulerAngles.z, 1) - angle);
+                angle = wheel.eulerAngles.z;
+            }
+            Assert.True(turned > 3000, "the wheel turned " + turned); // ten turns back, less at most five slots
             Assert.Null(GameHarness.Find<DialDialogController>("DialDialog(Clone)"));
             var tip = Tip;
             if (tip.StartsWith("获得金币")) Assert.True(Player.gold > gold);
@@ -485,6 +506,17 @@ public class ShopDailyTests
             Assert.Equal(4, Player.propCountList[0]);
             Assert.Equal(5, Player.phaseGiftLevel);
             Assert.False(home.PhaseGiftButton.gameObject.activeSelf);
+            game.Tap("GetButton"); // again, while the paid dialog closes
+            game.Run(0.5f);
+            Assert.Equal(gold + 58300, Player.gold, 3);
+            Assert.Null(GameHarness.Find<CommonRewardDialogController>());
+
+            // the gift's gold and diamonds fly at once: the second flight replaces the first
+            var landed = 0;
+            home.currencyFlyEffect.StartFly(CurrencyFlyEffect.FlyType.Gold, 1, () => landed++);
+            home.currencyFlyEffect.StartFly(CurrencyFlyEffect.FlyType.Diamond, 1, () => landed++);
+            game.Run(2f);
+            Assert.Equal(1, landed);
         }
     }
 
@@ -497,8 +529,13 @@ public class ShopDailyTests
             game.Tap("RankButton");
             Assert.Equal(100, Engine.Objects.Count(o => o.GetComponentStrict(typeof(RankItemController)) != null));
             Assert.Equal("未挑战", GameHarness.TextOf("PlayerRankText"));
+            var finger = GameHarness.Find<RankDialogController>().effect;
+            finger.ResetScale();
+            finger.transform.localScale = Vector3.one;
+            game.Run(0.2f);
+            Assert.InRange(finger.transform.localScale.x, 1.01f, 1.1f); // the pulse plays again
             game.Tap("EditorButton");
-            Engine.Type("InputText", "Wanderer");
+            Engine.Type("InputFieldComponent", "Wanderer");
             game.Tap("ChallengeButton");
             Assert.Equal(40, Player.diamond);
             Assert.Equal("Wanderer", RankManager.Instance.myData.Name);
@@ -608,6 +645,12 @@ public class ShopDailyTests
             game.Tap("BigSidebarButton");
             game.Run(0.6f);
             Assert.False(sidebar.BigSidebarButton.gameObject.activeSelf);
+
+            var about = Object.Instantiate(Resources.Load<GameObject>("AboutPanel")).GetComponent<AboutPanelController>();
+            game.Run(0.1f);
+            Assert.True(about); // shown until its close button
+            game.Press(about.CloseBtn);
+            Assert.False(about);
         }
     }
 }

@@ -50,6 +50,7 @@ namespace DG.Tweening
 
     public enum Ease { InBack }
     public enum LoopType { Restart, Yoyo }
+    public enum RotateMode { Fast, FastBeyond360 }
     public interface IDOTweenInit { }
 
     public abstract class Tween
@@ -242,6 +243,11 @@ namespace DG.Tweening
         {
             if (t != null && !t.killed) t.Rewind();
         }
+
+        public static void Rewind(this Tween t)
+        {
+            if (t != null && !t.killed) t.Rewind();
+        }
     }
 
     public static class TweenSettingsExtensions
@@ -327,9 +333,13 @@ namespace DG.Tweening
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOScale(this Transform target, float endValue, float duration) =>
             target.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
-        public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DORotate(this Transform target, Vector3 endValue, float duration) =>
+        /// <summary>Fast turns each axis the shortest way round (at most 180 degrees); FastBeyond360 turns the whole way.</summary>
+        public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
             DOTween.Targeted(new TweenerCore<Quaternion, Vector3, QuaternionOptions>(() => target.eulerAngles,
-                v => target.eulerAngles = v, endValue, duration, Vector3.Lerp), target);
+                v => target.eulerAngles = v, endValue, duration, mode == RotateMode.Fast ? ShortestWay : Vector3.Lerp), target);
+
+        private static Vector3 ShortestWay(Vector3 a, Vector3 b, float t) =>
+            new Vector3(Mathf.LerpAngle(a.x, b.x, t), Mathf.LerpAngle(a.y, b.y, t), Mathf.LerpAngle(a.z, b.z, t));
 
         public static TweenerCore<float, float, FloatOptions> DOFloat(this Material target, float endValue, string property, float duration) =>
             DOTween.Targeted(new TweenerCore<float, float, FloatOptions>(() => target.GetFloat(property),
