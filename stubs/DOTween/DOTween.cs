@@ -239,10 +239,8 @@ namespace DG.Tweening
             if (t != null) t.killed = true;
         }
 
-        public static void Restart(this Tween t)
-        {
-            if (t != null && !t.killed) t.Rewind();
-        }
+        /// <summary>Tweens here are never paused, so a rewound tween plays again at once.</summary>
+        public static void Restart(this Tween t) => Rewind(t);
 
         public static void Rewind(this Tween t)
         {
