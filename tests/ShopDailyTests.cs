@@ -468,7 +468,8 @@ public class ShopDailyTests
             var tip = Tip;
             if (tip.StartsWith("获得金币")) Assert.True(Player.gold > gold);
             else if (tip.StartsWith("获得E币")) Assert.Equal(50 + int.Parse(tip.Substring(5)), Player.diamond);
-            else if (tip == "获得四把枪") Assert.Equal(guns + 4, Player.gunDataList.Count(g => g.level > 0));
+            else if (tip == "获得四把枪") // guns beyond the open slots wait for room
+                Assert.Equal(guns + 4, Player.gunDataList.Count(g => g.level > 0) + DialManager.Instance.dialGunList.Count);
             else Assert.True(EarningsManager.Instance.IsSpeedUp, tip);
         }
     }
