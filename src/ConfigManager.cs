@@ -360,7 +360,7 @@ public class ConfigManager
             {
                 ItemInfomation info = new ItemInfomation();
                 // Type 1 marks prop items and type 2 marks gun items in air drops.
-                info.ItemType = 1;
+                info.ItemType = (int)ItemType.Item_Prop;
                 info.ItemID = int.Parse(detailKey);
                 info.Count = detailJson[detailKey];
                 infoList.Add(info);
@@ -377,7 +377,7 @@ public class ConfigManager
             foreach (string detailKey in detailJson.Keys)
             {
                 ItemInfomation info = new ItemInfomation();
-                info.ItemType = 2;
+                info.ItemType = (int)ItemType.Item_Gun;
                 info.ItemID = int.Parse(detailKey);
                 info.Count = detailJson[detailKey];
                 infoList.Add(info);
