@@ -175,7 +175,6 @@ public class ConfigManager
     {
         Debug.Log("LoadConfig: " + nameUrl);
         var tcs = new TaskCompletionSource<bool>();
-        Task<bool> task = tcs.Task;
         // SetResult may run only once per task. Retries pass the same callback along, and only the
         // attempt that gets a non-empty body invokes it.
         System.Action<bool> callBack = tcs.SetResult;
@@ -189,7 +188,7 @@ public class ConfigManager
             }
             Debug.Log("LoadConfigComplete!: " + nameUrl);
         }, callBack));
-        return task;
+        return tcs.Task;
     }
 
     /// <summary>
@@ -451,8 +450,7 @@ public class ConfigManager
         // Diamond must be an array of integers.
         foreach (JToken item in (JArray)obj["Diamond"])
         {
-            int itemInfo = (int)item;
-            _luckyGiftInfomation.DiamondList.Add(itemInfo);
+            _luckyGiftInfomation.DiamondList.Add((int)item);
         }
     }
 
@@ -492,8 +490,7 @@ public class ConfigManager
         _extraRewardInfomation.Diamonds = new List<int>();
         foreach (JToken item in (JArray)obj["Diamond"])
         {
-            int itemInfo = (int)item;
-            _extraRewardInfomation.Diamonds.Add(itemInfo);
+            _extraRewardInfomation.Diamonds.Add((int)item);
         }
         Dictionary<string, JObject> itemsJson = JsonConvert.DeserializeObject<Dictionary<string, JObject>>(obj["Prop"].ToString());
         _extraRewardInfomation.ItemsList = new List<List<ItemInfomation>>();
@@ -743,8 +740,7 @@ public class ConfigManager
         JArray rangList = dict["RangName"].ToObject<JArray>();
         foreach (JToken item in rangList)
         {
-            string itemRang = (string)item;
-            _rankInfo.nameList.Add(itemRang);
+            _rankInfo.nameList.Add((string)item);
         }
     }
 

@@ -20,9 +20,6 @@ public class LayoutUtils {
     public IEnumerator UpdateLayout(RectTransform rect) {
         UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(rect);
         yield return new WaitForEndOfFrame();
-        var scale = rect.localScale;
-        var width = rect.rect.width;
-        var height = rect.rect.height;
         // Rebuild again each frame until the width is nonzero, so code resuming after this
         // coroutine reads real sizes.
         while (rect.rect.width == 0) {
