@@ -270,9 +270,9 @@ public class ConfigManager
                     // weighted list. For example, "A:2,B:1" gives [A, A, B], so picking uniformly
                     // from the pool gives A two times in three. A count of 0 adds nothing, and a
                     // pair without ':' throws.
-                    string[] pool_erl = WColldict[Wkey].Split(',');
+                    string[] poolPairs = WColldict[Wkey].Split(',');
                     List<string> pool = new List<string>();
-                    foreach (string config in pool_erl)
+                    foreach (string config in poolPairs)
                     {
                         string[] info = config.Split(':');
                         int time = int.Parse(info[1]);

@@ -51,13 +51,13 @@ public class SDKManager : MonoBehaviour
         // The Android side returns width and height joined by an underscore, e.g. "1080_2340";
         // index 0 is width and index 1 is height, and a reply without the separator throws on
         // index 1.
-        string[] heights = new AndroidJavaClass("com.garvemex.gunfps.LWPlayerActivity").CallStatic<string>("getSceneSize").Split('_');
+        string[] size = new AndroidJavaClass("com.garvemex.gunfps.LWPlayerActivity").CallStatic<string>("getSceneSize").Split('_');
 
-        Debug.Log("获取的手机宽高：" + heights);
+        Debug.Log("获取的手机宽高：" + size);
 
-        _phoneWidth = System.Convert.ToSingle(heights[0]);
+        _phoneWidth = System.Convert.ToSingle(size[0]);
 
-        _phoneHeight = System.Convert.ToSingle(heights[1]);
+        _phoneHeight = System.Convert.ToSingle(size[1]);
 
         Debug.Log("获取的手机宽高2：" + _phoneWidth + " " + _phoneHeight);
 

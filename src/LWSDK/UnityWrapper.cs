@@ -694,8 +694,8 @@ namespace LWSDK
         {
             // Calls the native feed class directly and not through a UI-thread runnable. This is
             // why closeFeedAd can call it from inside its own runnable.
-            var AndroidJavaClass = new AndroidJavaClass("com.garvemex.gsdk.backend.oppo.OppoFeedAd");
-            AndroidJavaClass.CallStatic("setIsAutoRun", isAuto);
+            var oppoFeedAd = new AndroidJavaClass("com.garvemex.gsdk.backend.oppo.OppoFeedAd");
+            oppoFeedAd.CallStatic("setIsAutoRun", isAuto);
         }
 
         public static void closeFeedAd(string key)
@@ -745,10 +745,10 @@ namespace LWSDK
         {
             if (_feedHashtable.ContainsKey(feedKey))
             {
-                var banner = (AndroidJavaObject)_feedHashtable[feedKey];
+                var feed = (AndroidJavaObject)_feedHashtable[feedKey];
                 var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer")
                     .GetStatic<AndroidJavaObject>("currentActivity");
-                activity.Call("runOnUiThread", new AndroidJavaRunnable(() => { banner.Call("onClickBack"); }));
+                activity.Call("runOnUiThread", new AndroidJavaRunnable(() => { feed.Call("onClickBack"); }));
             }
         }
 
