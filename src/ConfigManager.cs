@@ -111,7 +111,7 @@ public class ConfigManager
     /// </summary>
     public void Init()
     {
-        string json = GameConst.Instance.GetBaseConfigUrl;
+        string json = GameConst.Instance.GetBaseConfigJson;
         _initBaseConfigComplete(json);
         JObject obj = (JObject)JsonConvert.DeserializeObject(json);
         // Throws if audit_status is missing or not convertible to int.

@@ -25,7 +25,7 @@ public class GameConst
     }
 
     /// <summary>
-    /// Stores the token that GetBaseConfigUrl returns. No other getter here reads it, so the tuning
+    /// Stores the token that GetBaseConfigJson returns. No other getter here reads it, so the tuning
     /// values below do not depend on this call.
     /// </summary>
     public void setGameConfig(JToken gameConf)
@@ -33,7 +33,7 @@ public class GameConst
         this._gameConf = gameConf;
     }
 
-    public string GetBaseConfigUrl
+    public string GetBaseConfigJson
     {
         // Returns the stored token as JSON text. Calling this before setGameConfig leaves
         // _gameConf null and throws NullReferenceException.
