@@ -111,7 +111,7 @@ public class ConfigManager
     /// </summary>
     public void Init()
     {
-        string json = GameConst.Instance.GetBaseConfigUrl;
+        string json = GameConst.Instance.GetBaseConfigJson;
         _initBaseConfigComplete(json);
         JObject obj = (JObject)JsonConvert.DeserializeObject(json);
         // Throws if audit_status is missing or not convertible to int.
@@ -175,7 +175,6 @@ public class ConfigManager
     {
         Debug.Log("LoadConfig: " + nameUrl);
         var tcs = new TaskCompletionSource<bool>();
-        Task<bool> task = tcs.Task;
         // SetResult may run only once per task. Retries pass the same callback along, and only the
         // attempt that gets a non-empty body invokes it.
         System.Action<bool> callBack = tcs.SetResult;
@@ -189,7 +188,7 @@ public class ConfigManager
             }
             Debug.Log("LoadConfigComplete!: " + nameUrl);
         }, callBack));
-        return task;
+        return tcs.Task;
     }
 
     /// <summary>
@@ -271,9 +270,9 @@ public class ConfigManager
                     // weighted list. For example, "A:2,B:1" gives [A, A, B], so picking uniformly
                     // from the pool gives A two times in three. A count of 0 adds nothing, and a
                     // pair without ':' throws.
-                    string[] pool_erl = WColldict[Wkey].Split(',');
+                    string[] poolPairs = WColldict[Wkey].Split(',');
                     List<string> pool = new List<string>();
-                    foreach (string config in pool_erl)
+                    foreach (string config in poolPairs)
                     {
                         string[] info = config.Split(':');
                         int time = int.Parse(info[1]);
@@ -360,7 +359,7 @@ public class ConfigManager
             {
                 ItemInfomation info = new ItemInfomation();
                 // Type 1 marks prop items and type 2 marks gun items in air drops.
-                info.ItemType = 1;
+                info.ItemType = (int)ItemType.Item_Prop;
                 info.ItemID = int.Parse(detailKey);
                 info.Count = detailJson[detailKey];
                 infoList.Add(info);
@@ -377,7 +376,7 @@ public class ConfigManager
             foreach (string detailKey in detailJson.Keys)
             {
                 ItemInfomation info = new ItemInfomation();
-                info.ItemType = 2;
+                info.ItemType = (int)ItemType.Item_Gun;
                 info.ItemID = int.Parse(detailKey);
                 info.Count = detailJson[detailKey];
                 infoList.Add(info);
@@ -451,8 +450,7 @@ public class ConfigManager
         // Diamond must be an array of integers.
         foreach (JToken item in (JArray)obj["Diamond"])
         {
-            int itemInfo = (int)item;
-            _luckyGiftInfomation.DiamondList.Add(itemInfo);
+            _luckyGiftInfomation.DiamondList.Add((int)item);
         }
     }
 
@@ -492,8 +490,7 @@ public class ConfigManager
         _extraRewardInfomation.Diamonds = new List<int>();
         foreach (JToken item in (JArray)obj["Diamond"])
         {
-            int itemInfo = (int)item;
-            _extraRewardInfomation.Diamonds.Add(itemInfo);
+            _extraRewardInfomation.Diamonds.Add((int)item);
         }
         Dictionary<string, JObject> itemsJson = JsonConvert.DeserializeObject<Dictionary<string, JObject>>(obj["Prop"].ToString());
         _extraRewardInfomation.ItemsList = new List<List<ItemInfomation>>();
@@ -743,8 +740,7 @@ public class ConfigManager
         JArray rangList = dict["RangName"].ToObject<JArray>();
         foreach (JToken item in rangList)
         {
-            string itemRang = (string)item;
-            _rankInfo.nameList.Add(itemRang);
+            _rankInfo.nameList.Add((string)item);
         }
     }
 
