@@ -103,9 +103,9 @@ public class AirDropDialogController : DialogBase
             {
                 var itemObj = Instantiate(ItemPrefab, WeaponList.transform);
                 var itemController = itemObj.GetComponent<AirDropItemController>();
-                // Type 1 entries pass their count and show as props; any other entry passes 0 and
+                // Prop entries pass their count and show as props; any other entry passes 0 and
                 // shows as a gun.
-                itemController.Init(item.ItemID, item.ItemType==1? (int)item.Count : 0);
+                itemController.Init(item.ItemID, item.ItemType==(int)ItemType.Item_Prop? (int)item.Count : 0);
             }
         }
         else

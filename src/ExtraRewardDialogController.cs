@@ -149,8 +149,8 @@ public class ExtraRewardDialogController : DialogBase
             var dialogController = dialog.GetComponent<CommonRewardDialogController>();
             List<ItemInfomation> itemInfomations = new List<ItemInfomation>();
             ItemInfomation itemInfomation = new ItemInfomation();
-            itemInfomation.ItemType = 0;
-            // ItemID 1 with ItemType 0 is the diamond entry.
+            itemInfomation.ItemType = (int)ItemType.Item_Currency;
+            // ItemID 1 of the currency type is the diamond entry.
             itemInfomation.ItemID = 1;
             itemInfomation.Count = count;
             itemInfomations.Add(itemInfomation);
@@ -166,7 +166,7 @@ public class ExtraRewardDialogController : DialogBase
             var dialogController = dialog.GetComponent<CommonRewardDialogController>();
             List<ItemInfomation> itemInfomations = new List<ItemInfomation>();
             ItemInfomation itemInfomation = new ItemInfomation();
-            itemInfomation.ItemType = 0;
+            itemInfomation.ItemType = (int)ItemType.Item_Currency;
             itemInfomation.ItemID = 0;
             itemInfomation.Count = count;
             itemInfomations.Add(itemInfomation);

@@ -95,7 +95,7 @@ public class LuckyGiftDialogController : DialogBase
             int randNum = UnityEngine.Random.Range(0, ConfigManager.Instance.luckyGiftInfomation.DiamondList.Count);
             int addDiamond = ConfigManager.Instance.luckyGiftInfomation.DiamondList[randNum];
             ItemInfomation diamondItem = new ItemInfomation();
-            diamondItem.ItemType =0;
+            diamondItem.ItemType = (int)ItemType.Item_Currency;
             diamondItem.ItemID = 1;
             diamondItem.Count = addDiamond;
             List<ItemInfomation> _rewardList=new List<ItemInfomation>();
