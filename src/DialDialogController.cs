@@ -165,7 +165,7 @@ public class DialDialogController : DialogBase
             case "cion":
                 // The gold prize scales with income; for example Value 30 with earnings 100 gives
                 // 3000 gold.
-                var addCion = (double)(dialItem.Value * EarningsManager.Instance.GetAllEarnings());
+                var addCion = dialItem.Value * EarningsManager.Instance.GetAllEarnings();
                 _sceneController.AddGold(addCion);
                 _sceneController.currencyFlyEffect.StartFly(CurrencyFlyEffect.FlyType.Gold, addCion);
                 GloablCanvasManager.Instance.ShowTips("获得金币：" + EarningsManager.Instance.NumberFormat(addCion));

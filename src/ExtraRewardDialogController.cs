@@ -136,7 +136,7 @@ public class ExtraRewardDialogController : DialogBase
             // One random entry from ItemsList is granted.
             int max = ConfigManager.Instance.extraRewardInfomation.ItemsList.Count;
             int index = UnityEngine.Random.Range(0, max);
-            var dialog = (GameObject)Instantiate(CommonRewardDialog, _sceneUIController.transform);
+            var dialog = Instantiate(CommonRewardDialog, _sceneUIController.transform);
             var dialogController = dialog.GetComponent<CommonRewardDialogController>();
             dialogController.Init(ConfigManager.Instance.extraRewardInfomation.ItemsList[index], null, false, true, "恭喜获得", 0, false, "gift", false, _hasFeed);
         }
@@ -145,7 +145,7 @@ public class ExtraRewardDialogController : DialogBase
             int max = ConfigManager.Instance.extraRewardInfomation.Diamonds.Count;
             int index = UnityEngine.Random.Range(0, max);
             int count = ConfigManager.Instance.extraRewardInfomation.Diamonds[index];
-            var dialog = (GameObject)Instantiate(CommonRewardDialog, _sceneUIController.transform);
+            var dialog = Instantiate(CommonRewardDialog, _sceneUIController.transform);
             var dialogController = dialog.GetComponent<CommonRewardDialogController>();
             List<ItemInfomation> itemInfomations = new List<ItemInfomation>();
             ItemInfomation itemInfomation = new ItemInfomation();
@@ -162,7 +162,7 @@ public class ExtraRewardDialogController : DialogBase
         {
             // Gold reward is ten times goldAward; for example, 150 gives 1500.
             double count = PlayerInfoManager.Instance.goldAward * 10;
-            var dialog = (GameObject)Instantiate(CommonRewardDialog, _sceneUIController.transform);
+            var dialog = Instantiate(CommonRewardDialog, _sceneUIController.transform);
             var dialogController = dialog.GetComponent<CommonRewardDialogController>();
             List<ItemInfomation> itemInfomations = new List<ItemInfomation>();
             ItemInfomation itemInfomation = new ItemInfomation();
