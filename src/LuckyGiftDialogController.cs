@@ -53,7 +53,7 @@ public class LuckyGiftDialogController : DialogBase
 
     void getButtonClicked()
     {
-        Slider.value = Slider.value = (Slider.value += 0.1f);
+        Slider.value += 0.1f;
         var threshold_values = new List<float> {0.55f, 0.65f, 0.75f, 0.85f};
         // A new threshold is drawn on every tap, so the needed fill varies between 0.55 and 0.85.
         int randNum = UnityEngine.Random.Range(0, threshold_values.Count);
