@@ -124,20 +124,20 @@ public class NewSucceedDialogController : DialogBase
 
         _updateLevelProgress();
 
-        int upgradeDiamond = 0;
+        int nextBossLevel = 0;
         // Finds the first boss level above the current one; 0 means none is left.
         foreach (var value in PlayerInfoManager.Instance.powerLevelList)
         {
             if (value >= PlayerInfoManager.Instance.gateLevel && value != PlayerInfoManager.Instance.gateLevel)
             {
-                upgradeDiamond = value;
+                nextBossLevel = value;
                 break;
             }
         }
-        NextBossLevelText.text = upgradeDiamond.ToString();
+        NextBossLevelText.text = nextBossLevel.ToString();
         // The next-boss hint is hidden when no boss remains or the boss is more than two levels
         // ahead; _hasFeed is then passed on to the bonus dialogs.
-        if (upgradeDiamond == 0 || upgradeDiamond - PlayerInfoManager.Instance.gateLevel > 2)
+        if (nextBossLevel == 0 || nextBossLevel - PlayerInfoManager.Instance.gateLevel > 2)
         {
             NextBossLevelText.transform.parent.parent.gameObject.SetActive(false);
             _hasFeed = true;
