@@ -57,9 +57,9 @@ public class TaskItemController : MonoBehaviour
         TaskDesc.text = data.taskDesc;
         // A negative times value marks a task that has been claimed, and the bar then shows full.
         // needTimes must be non-zero.
-        var day=data.times >= 0 ? (float)data.times : data.needTimes;
-        ProgressTex.text = day + "/" + data.needTimes;
-        TaskProgress.value = day / data.needTimes;
+        var doneTimes=data.times >= 0 ? (float)data.times : data.needTimes;
+        ProgressTex.text = doneTimes + "/" + data.needTimes;
+        TaskProgress.value = doneTimes / data.needTimes;
         AwardCoutText.text = "X" + data.prizeNum;
         if (data.canReceivePrize)
         {
@@ -67,9 +67,9 @@ public class TaskItemController : MonoBehaviour
             OverGetButton.gameObject.SetActive(false);
             Award.SetActive(true);
             // adType 0 claims without an ad. Any other value needs a reward video.
-            var grePointMissionFree = data.adType == 0;
-            CanGetButton.gameObject.SetActive(!grePointMissionFree);
-            CanFreeGetButton.gameObject.SetActive(grePointMissionFree);
+            var isFree = data.adType == 0;
+            CanGetButton.gameObject.SetActive(!isFree);
+            CanFreeGetButton.gameObject.SetActive(isFree);
             
         }
         else if (!data.canReceivePrize && data.times < 0)
