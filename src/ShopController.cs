@@ -442,11 +442,11 @@ public class ShopController : DialogBase
     {
         // Each offset stays -1 once that privilege is at max level. A value of 0 or more means the
         // player can afford the next upgrade.
-        double giantOffset = -1;
+        double gainOffset = -1;
         double depreciateOffset = -1;
         if (PrivilegeManager.Instance.GainLevel < PrivilegeManager.Instance.gainDataList.Count)
         {
-            giantOffset = PlayerInfoManager.Instance.gold -
+            gainOffset = PlayerInfoManager.Instance.gold -
                           PrivilegeManager.Instance.gainDataList[PrivilegeManager.Instance.GainLevel].cost;
         }
 
@@ -456,7 +456,7 @@ public class ShopController : DialogBase
                                PrivilegeManager.Instance.depreciateDataList[PrivilegeManager.Instance.DepreciateLevel].cost;
         }
 
-        if (giantOffset >= 0 || depreciateOffset >= 0)
+        if (gainOffset >= 0 || depreciateOffset >= 0)
         {
             RedPoint.SetActive(true);
         }
