@@ -14,7 +14,7 @@ public class OfflineDialogController : DialogBase
     public Text GoldText;
 
     private double _goldCount;
-    private double _tempGoldCount;
+    private double _videoGoldCount;
     public Button VideoGetButton;
     public Text SkinRateText;
     public GameObject VideoIcon;
@@ -56,7 +56,7 @@ public class OfflineDialogController : DialogBase
         _goldCount = goldCount;
         // The video reward is the base gold times GetVideoRewardRate; 500 gold at rate 3 gives
         // 1500.
-        _tempGoldCount = goldCount * offlineRate;
+        _videoGoldCount = goldCount * offlineRate;
         GetButtonText.text = offlineRate + "倍领取";
         GoldText.text = EarningsManager.Instance.NumberFormat(goldCount);
         CloseButton.onClick.AddListener(() => { _closeDialog(); });
@@ -101,7 +101,7 @@ public class OfflineDialogController : DialogBase
         // The flag is raised before gold is added and before the dialog closes.
         _isGetAward = true;
         double reward = _goldCount;
-        if (_isMuilt) reward = _tempGoldCount;
+        if (_isMuilt) reward = _videoGoldCount;
         AudioManager.Instance.PlayEffect(AudioName.cash);
         _mainSceneController.AddGold(reward);
         Debug.Log("获得离线收益：" + EarningsManager.Instance.NumberFormat(reward) + " 金币");

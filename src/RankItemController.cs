@@ -19,10 +19,10 @@ public class RankItemController : MonoBehaviour
         NameText.text = data.Name;
         // One badge step per ten waves: 0-9 waves gives 0, 25 gives 2.
         int titleIndex = data.WaveCount / 10;
-        int temp = TitleSprite.Length - 1;
+        int lastIndex = TitleSprite.Length - 1;
         // Waves past the last badge keep the top badge; with 8 sprites, 95 waves gives 9, clamped
         // to 7.
-        titleIndex = titleIndex > temp ? temp : titleIndex;
+        titleIndex = titleIndex > lastIndex ? lastIndex : titleIndex;
         TitleImage.sprite = TitleSprite[titleIndex];
         if (data.Rank <= 3)
         {
