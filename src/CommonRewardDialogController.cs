@@ -87,12 +87,12 @@ public class CommonRewardDialogController : DialogBase
         {
             _get();
         }
-        // hasVideo is true when the video icon is hidden, and then SpecialButton replaces
+        // When the video icon is hidden, SpecialButton replaces
         // GetButton in paid mode.
-        var hasVideo = !GameConst.Instance.ShowVideoIcon;
-        GetButton.gameObject.SetActive(!freeGet && !hasVideo);
+        var hideVideoIcon = !GameConst.Instance.ShowVideoIcon;
+        GetButton.gameObject.SetActive(!freeGet && !hideVideoIcon);
         FreeGetButton.gameObject.SetActive(freeGet);
-        SpecialButton.gameObject.SetActive(!freeGet & hasVideo);
+        SpecialButton.gameObject.SetActive(!freeGet & hideVideoIcon);
     }
 
     private void _closeDialog()
