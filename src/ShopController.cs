@@ -256,7 +256,7 @@ public class ShopController : DialogBase
                     // when the gun cannot be placed.
                     if (_mainSceneController.GetUnActiveItem() <= 0)
                     {
-                        GloablCanvasManager.Instance.ShowTips(("空位已满，请先合成或回收枪械"));
+                        GloablCanvasManager.Instance.ShowTips("空位已满，请先合成或回收枪械");
                         return;
                     }
                     GameConst.Instance.sdkManager.showRewardVideo("gun_free",()=>
@@ -357,7 +357,7 @@ public class ShopController : DialogBase
         GameConst.Instance.sdkManager.reportUserGuide(3005, transform);
         // Creates the gun at the same level the button was offered for: gunLevel - GetFreeLevel.
         _mainSceneController.CreatNewItem(PlayerInfoManager.Instance.gunLevel - GameConst.Instance.GetFreeLevel);
-        GloablCanvasManager.Instance.ShowTips(("成功领取"));
+        GloablCanvasManager.Instance.ShowTips("成功领取");
         EarningsManager.Instance.canFreeGet = false;
         RedPointManager.Instance.shopRedPoint = false;
         _mainSceneController.UpdateRedPoint();
@@ -373,7 +373,7 @@ public class ShopController : DialogBase
                 Buy(shopItemController, shopItemController.Type);
                 break;
             case PriceType.canBuy:
-                GloablCanvasManager.Instance.ShowTips(("通过合成" + shopItemController.UnLevle + "级的枪解锁金币购买！"));
+                GloablCanvasManager.Instance.ShowTips("通过合成" + shopItemController.UnLevle + "级的枪解锁金币购买！");
                 break;
             case PriceType.freeGet:
                 break;
@@ -403,7 +403,7 @@ public class ShopController : DialogBase
                     _mainSceneController.AddDiamond(0);
                 }
 
-                GloablCanvasManager.Instance.ShowTips(("购买成功"));
+                GloablCanvasManager.Instance.ShowTips("购买成功");
                 // A purchase raises that row's count, and UpdatePrice stores the new count back
                 // into the saved buy counts.
                 shopItemController.Time++;
@@ -412,14 +412,14 @@ public class ShopController : DialogBase
             }
             else
             {
-                GloablCanvasManager.Instance.ShowTips(("请预留空位！"));
+                GloablCanvasManager.Instance.ShowTips("请预留空位！");
             }
         }
         else
         {
             if (type == PriceType.gold)
             {
-                GloablCanvasManager.Instance.ShowTips(("现金不足！"));
+                GloablCanvasManager.Instance.ShowTips("现金不足！");
             }
             else
             {
@@ -432,7 +432,7 @@ public class ShopController : DialogBase
                 }
                 else
                 {
-                    GloablCanvasManager.Instance.ShowTips(("E币不足！"));
+                    GloablCanvasManager.Instance.ShowTips("E币不足！");
                 }
             }
         }
