@@ -155,7 +155,7 @@ public class NewFailDialogController : DialogBase
         int current = PlayerInfoManager.Instance.gateLevel;
         // True on the start level and every interval after it, e.g. start 5, interval 3 gives 5,
         // 8, 11. An interval of 0 would throw on the modulo once current reaches the start level.
-        bool HalfScreenCall = ((current >= gameover_start_level && ((current - gameover_start_level) % interval) == 0) ? true : false);
+        bool HalfScreenCall = current >= gameover_start_level && ((current - gameover_start_level) % interval) == 0;
         if (GameConst.Instance.game_over_show == 1 && HalfScreenCall && ConfigManager.Instance.AuditStatus == 0)
         {
             BlackButton.gameObject.SetActive(true);//半屏

@@ -183,7 +183,7 @@ public class NewSucceedDialogController : DialogBase
             int interval = GameConst.Instance.gameover_interval;
             int current = PlayerInfoManager.Instance.gateLevel;
             // Same cadence test as the loss screen, but run on the level already advanced.
-            bool HalfScreenCall = ((current >= gameover_start_level && ((current - gameover_start_level) % interval) == 0) ? true : false);
+            bool HalfScreenCall = current >= gameover_start_level && ((current - gameover_start_level) % interval) == 0;
             Debug.Log("结算显示原生4 " + GameConst.Instance.game_over_show + " " + HalfScreenCall + " " + current);
             if (GameConst.Instance.game_over_show == 1 && HalfScreenCall && ConfigManager.Instance.AuditStatus == 0)
             {//半屏
