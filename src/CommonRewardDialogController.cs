@@ -87,8 +87,7 @@ public class CommonRewardDialogController : DialogBase
         {
             _get();
         }
-        // When the video icon is hidden, SpecialButton replaces
-        // GetButton in paid mode.
+        // When the video icon is hidden, SpecialButton replaces GetButton in paid mode.
         var hideVideoIcon = !GameConst.Instance.ShowVideoIcon;
         GetButton.gameObject.SetActive(!freeGet && !hideVideoIcon);
         FreeGetButton.gameObject.SetActive(freeGet);
