@@ -1,8 +1,3 @@
-using DG.Tweening;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using UnityEngine;
-
 public class GoldPropsData
 {
     public int hour;
