@@ -232,7 +232,7 @@ public class AirDropManager
                     var _item = new ItemInfomation()
                     {
                         ItemType = _itemRepeat.ItemType,
-                        ItemID = Mathf.Max(PlayerInfoManager.Instance.gunLevel - (int)_itemRepeat.ItemID, 1),
+                        ItemID = Mathf.Max(PlayerInfoManager.Instance.gunLevel - _itemRepeat.ItemID, 1),
                         Count = 0
                     };
                     _itemList.Add(_item);

@@ -15,7 +15,7 @@ public class CameraAdjust : MonoBehaviour
         Camera cam = gameObject.GetComponent<Camera>();
         // For example, 1625/1334 ≈ 1.218 widens the field of view; a 750x1334 screen leaves it
         // unchanged.
-        float sunShu = System.Convert.ToSingle(manualHeight / (float)ManualHeight);
+        float sunShu = manualHeight / (float)ManualHeight;
         cam.fieldOfView = cam.fieldOfView * sunShu;
     }
 }

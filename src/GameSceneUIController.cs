@@ -75,9 +75,9 @@ public class GameSceneUIController : BaseGameUIController
         if ((SceneController as GameSceneController).currentLevel.BoxMonster == 0)
         {
             // allMasterHp of 0 would make these divisions 0/0 (NaN).
-            MasterHpProgressFill.fillAmount = (SceneController.currentMasterHp / (float)SceneController.allMasterHp);
+            MasterHpProgressFill.fillAmount = (SceneController.currentMasterHp / SceneController.allMasterHp);
 
-            MasterProgressText.text = "剩余：" + Mathf.FloorToInt(SceneController.currentMasterHp / (float)SceneController.allMasterHp * 100) + "%";
+            MasterProgressText.text = "剩余：" + Mathf.FloorToInt(SceneController.currentMasterHp / SceneController.allMasterHp * 100) + "%";
         }
         else
         {

@@ -53,7 +53,7 @@ public class ShowGunAreaController : MonoBehaviour
         var rawImage = GetComponent<RawImage>();
         // The texture is sized in pixels to the RawImage rect and has a 16-bit depth buffer. The
         // rect is read in Start, so the layout must be settled by then.
-        _gunAreaTexture = new RenderTexture((int)_rt.rect.width,(int)_rt.rect.height,(int)16);
+        _gunAreaTexture = new RenderTexture((int)_rt.rect.width,(int)_rt.rect.height,16);
         rawImage.texture = _gunAreaTexture;
         gunCamera.targetTexture = _gunAreaTexture;
     }

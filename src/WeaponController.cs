@@ -232,7 +232,7 @@ public class WeaponController : MonoBehaviour
             //子弹
             if (shotPower > 0 && BulletPrefab != null)
             {
-                GameObject temBJ = (GameObject)Instantiate(BulletPrefab, BarrelTransform.position, BarrelTransform.rotation);
+                GameObject temBJ = Instantiate(BulletPrefab, BarrelTransform.position, BarrelTransform.rotation);
                 temBJ.GetComponent<Rigidbody>().AddForce(BarrelTransform.forward * shotPower);
                 Destroy(temBJ, 5.0f);
             }
@@ -469,7 +469,7 @@ public class WeaponController : MonoBehaviour
             //枪械轨迹
             if (BulletTrack)
             {
-                GameObject BT = (GameObject)Instantiate(BulletTrack, _charactor.SceneController.transform);
+                GameObject BT = Instantiate(BulletTrack, _charactor.SceneController.transform);
                 BT.transform.position = BarrelTransform.position;
                 // The trail points from the barrel toward the end of the aim ray at full range,
                 // not toward where it hit.
@@ -482,7 +482,7 @@ public class WeaponController : MonoBehaviour
 
     public void CasingRelease()
     {
-        GameObject casingObject = Instantiate(CasingPrefab, CasingExitLocation.position, CasingExitLocation.rotation) as GameObject;
+        GameObject casingObject = Instantiate(CasingPrefab, CasingExitLocation.position, CasingExitLocation.rotation);
         Rigidbody casingRigidbody = casingObject.GetComponent<Rigidbody>();
         // The explosion centre sits behind and below the exit point, which throws the casing out
         // to the right and upward.
