@@ -14,8 +14,7 @@ public class CameraController : MonoBehaviour
         {
             _effectMaterial = new Material(Shader.Find("ElreRel/PostProcessing/GreyImageEffectShader"));
         }
-        Material effectMaterial = _effectMaterial;
-        effectMaterial.SetFloat("_Weight", grayWeight);
-        Graphics.Blit(source, destination, effectMaterial);
+        _effectMaterial.SetFloat("_Weight", grayWeight);
+        Graphics.Blit(source, destination, _effectMaterial);
     }
 }

@@ -470,8 +470,7 @@ public class EnemyController : MonoBehaviour
                 // between enemy and player does not block the attack.
                 playerPos.y = transform.position.y;
                 // 当前位置相对终点
-                var currentDistance = Vector3.Distance(transform.position, playerPos);
-                _targetDistance = currentDistance;
+                _targetDistance = Vector3.Distance(transform.position, playerPos);
                 if (_targetDistance <= AttackRanage)
                 {
                     Stop();
