@@ -327,7 +327,7 @@ public class ItemController : MonoBehaviour,
         // 自动合成提示信息
         TutorialStepManager.Instance.showAutoCompoundDialog = true;
 
-        AudioManager.Instance.PlayEffect(global::AudioName.merge, 1f);
+        AudioManager.Instance.PlayEffect(AudioName.merge, 1f);
 
         if (TutorialStepManager.Instance.tutorialStep == GameType.TutorialStep.compoundGun)
         {

@@ -103,7 +103,7 @@ public partial class BattleTests
             Assert.Equal(100, scene.PlayerController.hp);
             Assert.Equal("100", GameHarness.TextOf("HPText"));
             Assert.Null(GameHarness.Find<RebornDialogController>());
-            BattleTests.Alive(scene)[0].AttackHit(); // two seconds of invincibility
+            Alive(scene)[0].AttackHit(); // two seconds of invincibility
             Assert.Equal(100, scene.PlayerController.hp);
             Clean(game);
         }
