@@ -12,9 +12,9 @@ public class AlienSperpentAction : MonoBehaviour
     public GameObject SlashLeftEffectPrefab;
     public void PlayRightSlashEffect()
     {
-        GameObject roarEffectObject = Instantiate(SlashRightEffectPrefab);
-        roarEffectObject.transform.position = new Vector3(transform.position.x, 0, transform.position.z);
-        roarEffectObject.transform.forward = transform.forward;
+        GameObject slashEffectObject = Instantiate(SlashRightEffectPrefab);
+        slashEffectObject.transform.position = new Vector3(transform.position.x, 0, transform.position.z);
+        slashEffectObject.transform.forward = transform.forward;
         // The hit is sent 0.8 seconds after the slash spawns, to a component on this object that
         // handles "AttackHit", unless the boss is gone by then.
         Loom.QueueOnMainThreadWithDely(
@@ -28,13 +28,13 @@ public class AlienSperpentAction : MonoBehaviour
             0.8f
             );
         // The effect object lives 5 seconds whether or not the delayed hit has fired.
-        Destroy(roarEffectObject, 5);
+        Destroy(slashEffectObject, 5);
     }
     public void PlayLeftSlashEffect()
     {
-        GameObject roarEffectObject = Instantiate(SlashLeftEffectPrefab);
-        roarEffectObject.transform.position = new Vector3(transform.position.x, 0, transform.position.z);
-        roarEffectObject.transform.forward = transform.forward;
+        GameObject slashEffectObject = Instantiate(SlashLeftEffectPrefab);
+        slashEffectObject.transform.position = new Vector3(transform.position.x, 0, transform.position.z);
+        slashEffectObject.transform.forward = transform.forward;
         Loom.QueueOnMainThreadWithDely(
             () => {
                 // Same 0.8 second delay as the right slash, so both sides land their hit at the
@@ -47,7 +47,7 @@ public class AlienSperpentAction : MonoBehaviour
             },
             0.8f
             );
-        Destroy(roarEffectObject, 5);
+        Destroy(slashEffectObject, 5);
     }
     public void PlayRoarEffect()
     {
@@ -58,9 +58,9 @@ public class AlienSperpentAction : MonoBehaviour
     }
     public void PlayerIceEffect()
     {
-        GameObject roarEffectObject = Instantiate(IceEffectPrefab);
-        roarEffectObject.transform.position = new Vector3(transform.position.x, 0, transform.position.z);
-        roarEffectObject.transform.forward = transform.forward;
-        Destroy(roarEffectObject, 5);
+        GameObject iceEffectObject = Instantiate(IceEffectPrefab);
+        iceEffectObject.transform.position = new Vector3(transform.position.x, 0, transform.position.z);
+        iceEffectObject.transform.forward = transform.forward;
+        Destroy(iceEffectObject, 5);
     }
 }
