@@ -18,9 +18,9 @@ public class FlyBoxController : MonoBehaviour
         AudioManager.Instance.PlayEffect(AudioName.ammobox);
         // Rolls 1 to 100; a roll at or below level_1 gives a level-1 gun and anything higher gives
         // level 2, so level_1 is a percentage.
-        var targetLevel = new System.Random().Next(1, 101);
+        var roll = new System.Random().Next(1, 101);
         var level = 2;
-        if (targetLevel <= (int)GameConst.Instance.FlyBoxConfig["level_1"])
+        if (roll <= (int)GameConst.Instance.FlyBoxConfig["level_1"])
         {
             level = 1;
         }
