@@ -172,8 +172,8 @@ public class EndlessSceneController : BaseGameController
 				monsterKey.RemoveAt(monsterKey.Count - 1);
 
 				List<string> list = ConfigManager.Instance.endlessConfig.MonsterDic[monsterType];
-				int monsterCount = Random.Range(0, list.Count);
-				string key = list[monsterCount];
+				int monsterIndex = Random.Range(0, list.Count);
+				string key = list[monsterIndex];
 
 				if (monsterType == MonsterType.BOSS || monsterType == MonsterType.Elite)
 				{
@@ -196,8 +196,8 @@ public class EndlessSceneController : BaseGameController
 					obj.transform.localPosition = new Vector3(Random.Range(-10f, 10f), Random.Range(enemy.MinYOffset, enemy.MaxYOffset), Random.Range(-80, -30f));
 
 					// The master-info key combines type and wave: type 2 on wave 15 gives 2015.
-					int wave = (int)monsterType * 1000 + waveCount;
-					MasterInfo masterInfo = ConfigManager.Instance.GetEndlessMasterInfoConfig(wave.ToString());
+					int masterInfoKey = (int)monsterType * 1000 + waveCount;
+					MasterInfo masterInfo = ConfigManager.Instance.GetEndlessMasterInfoConfig(masterInfoKey.ToString());
 					enemy.Init(generateWaveCount, this, masterInfo);
 
 					GameObject enemyArrow = Instantiate(EnemyArrow, EnemyArrowGroup.transform);
