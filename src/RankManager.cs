@@ -99,10 +99,10 @@ public class RankManager
 
             for (int i = 0; i < ConfigManager.Instance.rankInfo.rangInitRule[item]; i++)
             {
-                int index = UnityEngine.Random.Range(rang[0], rang[1]);
+                int waveCount = UnityEngine.Random.Range(rang[0], rang[1]);
 
                 RankData temp = new RankData();
-                temp.WaveCount = index;
+                temp.WaveCount = waveCount;
                 _rankList.Add(temp);
             }
         }
