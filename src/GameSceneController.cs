@@ -832,11 +832,11 @@ public class GameSceneController : BaseGameController
 
                         // The coin's world position is turned into a screen point, then into a
                         // UI-camera world point, so it can fly to the gold icon on the canvas.
-                        Vector3 ViewportPoint = PlayerController.Eye.WorldToScreenPoint(Gold.transform.position);
-                        Vector3 ScreenPoint = UIController.UICamera.ScreenToWorldPoint(ViewportPoint);
+                        Vector3 ScreenPoint = PlayerController.Eye.WorldToScreenPoint(Gold.transform.position);
+                        Vector3 UIWorldPoint = UIController.UICamera.ScreenToWorldPoint(ScreenPoint);
 
                         Gold.transform.SetParent((UIController as GameSceneUIController).GoldGroup);
-                        Gold.transform.position = ScreenPoint;
+                        Gold.transform.position = UIWorldPoint;
 
                         foreach (Transform child in Gold.transform)
                         {
