@@ -94,7 +94,7 @@ public class EarningsManager
     /// <summary>
     /// The index is the number of three-digit groups dropped by NumberFormat.
     /// </summary>
-    private string[] array = new string[]{"","K","M","B","T", "C", "D", "E", "F", "G", "H", "I", "J"};
+    private string[] _unitSuffixes = new string[]{"","K","M","B","T", "C", "D", "E", "F", "G", "H", "I", "J"};
     public static EarningsManager Instance
     {
         get
@@ -518,7 +518,7 @@ public class EarningsManager
             // num1=2 and num2=1, giving "1.23M". 12345 gives "12.34K".
             int num1 = (int)Math.Ceiling((n - 3) / (double)3);
             int num2 = n - num1 * 3;
-            num = newnumer.Substring(0, num2) + "." + newnumer.Substring(num2, 2) + array[num1];
+            num = newnumer.Substring(0, num2) + "." + newnumer.Substring(num2, 2) + _unitSuffixes[num1];
         }
         return num;
     }
