@@ -258,16 +258,16 @@ public class BaseGameController : MonoBehaviour
                     Vector3 dir = child.position - gasolinePos;
                     dir = Vector3.Normalize(dir);
                     dir *= 2f;
-                    int isc = UnityEngine.Random.Range(0, 2);
-                    bool cisc = false;
-                    if (isc == 1)
+                    int critRoll = UnityEngine.Random.Range(0, 2);
+                    bool isCritical = false;
+                    if (critRoll == 1)
                     {
-                        cisc = true;
+                        isCritical = true;
                         damage *= 1.5;
                     }
-                    checker.Hurt(damage, cisc, dir);
+                    checker.Hurt(damage, isCritical, dir);
                     UIController.UpdateMasterHP(checker);
-                    UIController.UpdateTargetHitNoitfy(child.position, damage, cisc);
+                    UIController.UpdateTargetHitNoitfy(child.position, damage, isCritical);
                 }
 
                 BoxMasterController box = child.GetComponent<BoxMasterController>();
