@@ -232,9 +232,9 @@ public class WeaponController : MonoBehaviour
             //子弹
             if (shotPower > 0 && BulletPrefab != null)
             {
-                GameObject temBJ = Instantiate(BulletPrefab, BarrelTransform.position, BarrelTransform.rotation);
-                temBJ.GetComponent<Rigidbody>().AddForce(BarrelTransform.forward * shotPower);
-                Destroy(temBJ, 5.0f);
+                GameObject bullet = Instantiate(BulletPrefab, BarrelTransform.position, BarrelTransform.rotation);
+                bullet.GetComponent<Rigidbody>().AddForce(BarrelTransform.forward * shotPower);
+                Destroy(bullet, 5.0f);
             }
             // The spread offset is added to the forward vector before converting to world space,
             // so a larger AccuracyRange gives a wider cone around where the eye looks.
