@@ -186,8 +186,8 @@ public class PrivilegeManager
     public void SortPrivilegeData()
     {
         _dataList.Sort(delegate (PrivilegeData a, PrivilegeData b) {
-            int c = 0;
-            int d = 0;
+            int aScore = 0;
+            int bScore = 0;
 
             int aLevel = 0;
             int bLevel = 0;
@@ -211,32 +211,32 @@ public class PrivilegeManager
 
             if (aLevel + 1 == a.level)
             {
-                c = 100000;
+                aScore = 100000;
             }else if(aLevel >= a.level)
             {
-                c = 1000;
+                aScore = 1000;
             }else
             {
-                c = 10000;
+                aScore = 10000;
             }
 
             if (bLevel + 1 == b.level)
             {
-                d = 100000;
+                bScore = 100000;
             }
             else if (bLevel >= b.level)
             {
-                d = 1000;
+                bScore = 1000;
             }
             else
             {
-                d = 10000;
+                bScore = 10000;
             }
 
-            c = c + 1000 - a.level + (int)a.type * 100;
-            d = d + 1000 - b.level + (int)b.type * 100;
+            aScore = aScore + 1000 - a.level + (int)a.type * 100;
+            bScore = bScore + 1000 - b.level + (int)b.type * 100;
 
-            return d - c;
+            return bScore - aScore;
         });
     }
 }
