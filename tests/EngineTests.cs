@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>First-commit UI classes on the stand-ins: dialogs and tips as every screen uses them.</summary>
+/// <summary>The game's own UI classes on the stand-ins: dialogs and tips as every screen uses them.</summary>
 public class EngineTests
 {
     private static T Spawn<T>(string prefab) where T : Component =>

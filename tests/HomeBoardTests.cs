@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The home board's jobs (J06-J18, J34): the home screen's buttons and its dialogs' buttons
+/// The home board's jobs: the home screen's buttons and its dialogs' buttons
 /// tapped, and where the engine's drag, 2D triggers or animation events carry a job, the handler
 /// the engine would call.
 /// </summary>
