@@ -364,7 +364,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = game.Home();
+            game.Home();
             Assert.Equal("+0%", GameHarness.TextOf("EaringRateText"));
             var earnings = EarningsManager.Instance.GetAllEarnings();
             Player.diamond = 100;
@@ -391,7 +391,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = game.Home();
+            game.Home();
             game.Tap("SpeedUpButton");
             game.Tap("GetDiamondButton");
             Assert.Equal("E币不足！！", Tip);
