@@ -1,9 +1,7 @@
 using System;
-using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
 /// <summary>
 /// Holds the airdrop box state. Counters are loaded from storage in Init and change only through

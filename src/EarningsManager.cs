@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using DG.Tweening;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using UnityEngine;
 
 /// <summary>
 /// Two buyable perks, gain for income and depreciate for discount, each with numbered tiers from

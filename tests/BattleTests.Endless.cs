@@ -1,5 +1,4 @@
 using StandIn;
-using UnityEngine;
 using Xunit;
 
 /// <summary>Endless mode (EndlessScene): entry, waves, revive and settlement.</summary>
