@@ -1,9 +1,7 @@
 using System;
-using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
 /// <summary>
 /// Holds the airdrop box state. Counters are loaded from storage in Init and change only through
@@ -232,7 +230,7 @@ public class AirDropManager
                     var _item = new ItemInfomation()
                     {
                         ItemType = _itemRepeat.ItemType,
-                        ItemID = Mathf.Max(PlayerInfoManager.Instance.gunLevel - (int)_itemRepeat.ItemID, 1),
+                        ItemID = Mathf.Max(PlayerInfoManager.Instance.gunLevel - _itemRepeat.ItemID, 1),
                         Count = 0
                     };
                     _itemList.Add(_item);

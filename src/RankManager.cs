@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -99,10 +98,10 @@ public class RankManager
 
             for (int i = 0; i < ConfigManager.Instance.rankInfo.rangInitRule[item]; i++)
             {
-                int index = UnityEngine.Random.Range(rang[0], rang[1]);
+                int waveCount = UnityEngine.Random.Range(rang[0], rang[1]);
 
                 RankData temp = new RankData();
-                temp.WaveCount = index;
+                temp.WaveCount = waveCount;
                 _rankList.Add(temp);
             }
         }

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The home board's jobs (J06-J18, J34): the home screen's buttons and its dialogs' buttons
+/// The home board's jobs: the home screen's buttons and its dialogs' buttons
 /// tapped, and where the engine's drag, 2D triggers or animation events carry a job, the handler
 /// the engine would call.
 /// </summary>
@@ -364,7 +364,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = game.Home();
+            game.Home();
             Assert.Equal("+0%", GameHarness.TextOf("EaringRateText"));
             var earnings = EarningsManager.Instance.GetAllEarnings();
             Player.diamond = 100;
@@ -391,7 +391,7 @@ public class HomeBoardTests
     {
         using (var game = new GameHarness())
         {
-            var home = game.Home();
+            game.Home();
             game.Tap("SpeedUpButton");
             game.Tap("GetDiamondButton");
             Assert.Equal("E币不足！！", Tip);
